@@ -13,7 +13,7 @@ public class SplashSceneController : MonoBehaviour
     {
         Camera.main.transparencySortMode = TransparencySortMode.Perspective;
         Handheld.SetActivityIndicatorStyle(AndroidActivityIndicatorStyle.Large);
-        CameraFade.StartAlphaFade(Color.black, inFront: true, 2f, 0f);
+        CameraFade.StartAlphaFade(Color.black, isFadeIn: true, 2f, 0f);
     }
 
     private void Update()
