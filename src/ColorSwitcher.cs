@@ -33,7 +33,7 @@ public class ColorSwitcher : MonoBehaviour
 		{
 			if (bodyRenderer)
 			{
-				;
+				bodyRenderer.material.color = colors[currentColorIndex];
 			}
 		}
 	}
