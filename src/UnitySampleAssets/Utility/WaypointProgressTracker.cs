@@ -20,17 +20,22 @@ namespace UnitySampleAssets.Utility
 				progressDistance = circuit.GetClosestDistance(transform.position);
 				started = true;
 			}
-			// Moves the progress point on while this object is past it along the route.
-			for (int i = 0; i < 200; i++)
+			// Progress moves on to the nearest route point up to 20 m ahead, so cutting a corner counts.
+			float best = progressDistance, bestGap = (circuit.GetRoutePosition(progressDistance) - transform.position).sqrMagnitude;
+			for (float ahead = 0.5f; ahead <= 20f; ahead += 0.5f)
 			{
-				Vector3 point = circuit.GetRoutePosition(progressDistance);
-				if (Vector3.Dot(transform.position - point, circuit.GetRouteDirection(progressDistance)) <= 0f) break;
-				progressDistance += 0.5f;
+				float gap = (circuit.GetRoutePosition(progressDistance + ahead) - transform.position).sqrMagnitude;
+				if (gap < bestGap)
+				{
+					bestGap = gap;
+					best = progressDistance + ahead;
+				}
 			}
+			progressDistance = best;
 			Rigidbody rb = GetComponent<Rigidbody>();
-			float ahead = progressDistance + lookAheadForTarget + (rb ? rb.velocity.magnitude * lookAheadForSpeedFactor : 0f);
-			target.position = circuit.GetRoutePosition(ahead);
-			target.rotation = Quaternion.LookRotation(circuit.GetRouteDirection(ahead));
+			float lookAhead = progressDistance + lookAheadForTarget + (rb ? rb.velocity.magnitude * lookAheadForSpeedFactor : 0f);
+			target.position = circuit.GetRoutePosition(lookAhead);
+			target.rotation = Quaternion.LookRotation(circuit.GetRouteDirection(lookAhead));
 		}
 	}
 }

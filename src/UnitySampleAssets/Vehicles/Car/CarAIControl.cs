@@ -18,7 +18,7 @@ namespace UnitySampleAssets.Vehicles.Car
 		public bool lockSteering;
 		public bool driveInReverse;
 		public bool evadeOtherCars = true;
-		const float steerSensitivity = 0.05f, cautiousMaxAngle = 50f, evadeDistance = 4f;
+		const float steerSensitivity = 0.05f, cautiousMaxAngle = 50f, evadeDistance = 4f, maxTurnRate = 1.4f;
 		Transform target;
 		bool driving;
 		float wanderPhase, evadeUntil, evadeOffset;
@@ -62,6 +62,11 @@ namespace UnitySampleAssets.Vehicles.Car
 
 			float desiredSpeed = car.MaxSpeed * speedMultiplier;
 			desiredSpeed = Mathf.Lerp(desiredSpeed, desiredSpeed * cautiousSpeedFactor, Mathf.Abs(angle) / cautiousMaxAngle);
+			// No faster than the turn through the target allows (radius d^2 / 2x at maxTurnRate rad/s).
+			if (!lockSteering && Mathf.Abs(local.x) > 0.01f)
+			{
+				desiredSpeed = Mathf.Min(desiredSpeed, Mathf.Max(3f, maxTurnRate * (local.x * local.x + local.z * local.z) / (2f * Mathf.Abs(local.x))));
+			}
 			if (stopWhenTargetReached)
 			{
 				desiredSpeed = Mathf.Min(desiredSpeed, 1f + toTarget.magnitude * 1.5f);

@@ -11,9 +11,10 @@ namespace UnitySampleAssets.Vehicles.Car
 		[SerializeField] float maxTorque = 40f;
 		[SerializeField] float minTorque = 10f;
 		[SerializeField] float accelPerTorque = 0.25f;
-		[SerializeField] float brakeDeceleration = 20f;
+		[SerializeField] float brakeDeceleration = 30f;
 		[SerializeField] float coastDeceleration = 2f;
 		[SerializeField] float reverseSpeedFactor = 0.3f;
+		[SerializeField] float reverseDelay = 0.5f;
 		[SerializeField] float maxYawRate = 110f;
 		[SerializeField] float lateralGrip = 10f;
 		[SerializeField] float turboSpeedFactor = 1.5f;
@@ -23,7 +24,7 @@ namespace UnitySampleAssets.Vehicles.Car
 		public bool useAnalogAccelerateButton;
 		public string stickerFileName = string.Empty;
 
-		float steerInput, accelInput, turboEndTime, stuntEndTime, stuntYawRate;
+		float steerInput, accelInput, turboEndTime, stuntEndTime, stuntYawRate, reverseTime;
 		int holdFrame = -10, physicsStep, bodyContactStep = -10;
 		bool sirenSearched;
 		Wheel[] m_Wheels;
@@ -143,9 +144,12 @@ namespace UnitySampleAssets.Vehicles.Car
 			float top = isTurboing ? maxSpeed * turboSpeedFactor : maxSpeed;
 			float accel = isTurboing ? 1f : accelInput;
 			float push = (isTurboing ? 2f * maxTorque : Mathf.Lerp(maxTorque, minTorque, Mathf.Abs(speed) / Mathf.Max(maxSpeed, 0.01f))) * accelPerTorque * dt;
+			// Braking to a stop holds the car there for reverseDelay before it backs up.
+			if (accel >= 0 || speed > 0.1f) reverseTime = Time.time + reverseDelay;
 			if (accel < 0 && speed > 0.1f) speed = Mathf.Max(0f, speed + brakeDeceleration * accel * dt);
 			else if (speed > top) speed = Mathf.Max(top, speed - brakeDeceleration * dt);
 			else if (accel > 0) speed = speed < 0 ? Mathf.Min(0f, speed + brakeDeceleration * accel * dt) : Mathf.Min(top, speed + accel * push);
+			else if (accel < 0 && Time.time < reverseTime) speed = Mathf.MoveTowards(speed, 0f, brakeDeceleration * dt);
 			else if (accel < 0) speed = Mathf.Max(-maxSpeed * reverseSpeedFactor, speed + accel * push);
 			else speed = Mathf.MoveTowards(speed, 0f, coastDeceleration * dt);
 
