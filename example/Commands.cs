@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -10,7 +11,7 @@ using UnityEngine;
 public class Commands
 {
 	readonly TextWriter output;
-	readonly System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
+	readonly List<string> sounds = new List<string>();
 
 	public Commands(TextWriter output)
 	{
@@ -174,22 +175,16 @@ public class Commands
 			+ (body != null ? " velocity " + body.velocity : ""));
 	}
 
-	void Prefs()
-	{
-		foreach (var pair in PrefsEntries().OrderBy(p => p.Key, StringComparer.Ordinal))
-			output.WriteLine(pair.Key + " = " + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
-	}
-
 	// PlayerPrefs has no listing in Unity's API: read the stand-in's store.
-	static System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>> PrefsEntries()
+	void Prefs()
 	{
 		var field = typeof(PlayerPrefs).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
 			.FirstOrDefault(f => typeof(IDictionary).IsAssignableFrom(f.FieldType));
 		var store = field != null ? field.GetValue(null) as IDictionary : null;
 		if (store == null)
-			yield break;
+			return;
 		foreach (DictionaryEntry e in store)
-			yield return new System.Collections.Generic.KeyValuePair<string, object>((string)e.Key, e.Value);
+			output.WriteLine(e.Key + " = " + Convert.ToString(e.Value, CultureInfo.InvariantCulture));
 	}
 }
 

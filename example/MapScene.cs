@@ -22,6 +22,7 @@ public static partial class MapScenes
 		Build.Add<CarLoader>(Build.Obj("CarLoader", null, new Vector3(0, 1, -4))).resourcesPath = "RaceCars/";
 		DrivingHud(ui, new Vector3(0, 0, 10));
 		Shape("TiltIndicator", ui, new Vector3(-8.5f, -2, 10), new Vector3(1.2f, 0.8f, 0.1f));
+		Build.Add<TiltToggleButton>(Build.Button("TiltButton", 0.05f, 0.8f, null, 60, 60).gameObject);
 
 		var music = Build.Obj("MapMusic");
 		Build.Audio(music, Build.Clip("MapMusic"), true);
@@ -58,6 +59,7 @@ public static partial class MapScenes
 
 		var map = Build.Add<MainMapController>(Build.Obj("MainMapController"));
 		map.useDebugKeys = true;
+		map.continueButton = Build.Button("HomeButton", 0.88f, 0.92f, null, 60, 60).GetComponent<Button2D>();
 		map.boulderCollectHighlight = Build.Tex("BoulderHighlight");
 		map.mechanicalSoundClip = Build.Clip("Mechanical");
 		map.stadiumSelectHud = stadium;
@@ -238,9 +240,10 @@ public static partial class MapScenes
 		red.AddComponent<Light>().color = Color.red;
 		bar.AddComponent<SirenContainer>().sirenLights = new[] { blue, red };
 
-		var sign = Shape("CarWashSign", null, new Vector3(6, 5, 42), new Vector3(4, 1.5f, 0.2f));
+		var sign = Build.Obj("CarWashSign", null, new Vector3(6, 5, 42));
+		Shape("CarWashSignBoard", sign.transform, Vector3.zero, new Vector3(4, 1.5f, 0.2f));
 		Build.Text("CarWashSignText", "CAR WASH", sign.transform, new Vector3(0, 0, -1));
-		Build.Add<Activate>(sign).softFade = true;
+		Build.Add<Activate>(Shape("CarWashBeacon", null, new Vector3(0, 7, 40), new Vector3(1.5f, 1.5f, 0.2f), Color.yellow)).softFade = true;
 
 		var balloon = Box("Balloon", null, new Vector3(12, 6, 20), new Vector3(1.5f, 2, 1.5f));
 		var bob = Build.Add<Oscillate>(balloon);

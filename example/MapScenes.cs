@@ -99,8 +99,7 @@ public static partial class MapScenes
 		var c = p.AddComponent<Convict>();
 		c.jailBox = cage;
 		c.capturedAudioClip = Build.Clip("ConvictCaptured");
-		// Layer 3: the mask JailbreakMissionController's capture ray uses (the ProximityCollider index read as a mask).
-		p.layer = 3;
+		p.layer = LayerMask.NameToLayer("ProximityCollider");
 		return Build.Asset("Convict", p);
 	}
 

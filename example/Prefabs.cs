@@ -23,6 +23,9 @@ public static class Prefabs
 		Build.RegisterClip("CollisionSound", "TreasureSound", "MineSound");
 		Build.Asset("DustSplatterParticleSystem", Splatter("DustSplatterParticleSystem"));
 		Build.Asset("MudSplatterParticleSystem", Splatter("MudSplatterParticleSystem"));
+		var turbo = Build.Prefab("TurboParticles");
+		turbo.AddComponent<ParticleSystem>();
+		Build.Asset("TurboParticles", turbo);
 
 		Drivers = new[] { Driver("Boy", false), Driver("Girl", false), Driver("Firefighter", true) };
 
@@ -125,6 +128,7 @@ public static class Prefabs
 			else
 				Build.Add<Suspension>(Build.Obj(names[i] + "Suspension", p.transform, new Vector3(x, 0.6f, z))).wheel = wheels[i];
 		}
+		Build.Obj("TurboParticlesLocation", p.transform, new Vector3(0, 0.6f, -2.1f));
 		var lights = Build.Obj("Headlights", p.transform, new Vector3(0, 0.8f, 2));
 		lights.AddComponent<Light>().enabled = false;
 

@@ -131,7 +131,7 @@ public class JailbreakMissionController : MissionController {
 	private void CheckScreenPointForCapture (Vector3 screenPoint) {
 		Ray rayOfDestruction = Camera.main.ScreenPointToRay(screenPoint);
 		RaycastHit hitObj;
-		LayerMask convictLayerMask = (LayerMask)LayerMask.NameToLayer("ProximityCollider");
+		LayerMask convictLayerMask = 1 << LayerMask.NameToLayer("ProximityCollider");
 		if (Physics.Raycast(rayOfDestruction, out hitObj, 100.0f, convictLayerMask)) {
 			// Capture only when the hit collider belongs to one of this mission's convicts.
 			foreach (Convict convict in convictArray) {

@@ -46,7 +46,7 @@ public class FlowTests
 	[Fact]
 	public void CarLoaderLoadsTheSavedVehicleInItsSavedColour()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 		foreach (string name in new[] { "AmbulanceV2", "FireTruck" })
 		{
 			var prefab = new GameObject(name);
@@ -69,7 +69,7 @@ public class FlowTests
 	[Fact]
 	public void RefusedPurchaseLeavesTheEditionFree()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 		var iap = Iap();
 		PlayerLoop.Step();
 		iap.DoPurchase();
@@ -82,7 +82,7 @@ public class FlowTests
 	[Fact]
 	public void FreeEditionTransitionPassesTheAdSceneThenGoesOnAfterNoThanks()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 		RegisterScenes();
 		SceneTransitionManager.StartFadeToNextScreen("MapScene");
 		PlayerLoop.Run(2f);
@@ -100,7 +100,7 @@ public class FlowTests
 	[Fact]
 	public void PaidEditionTransitionGoesStraightToTheScene()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 		RegisterScenes();
 		FreeVsPaidManager.SetToPaidVersion();
 		SceneTransitionManager.StartFadeToNextScreen("MapScene");

@@ -7,7 +7,7 @@ public class UtilityTests
 {
 	public UtilityTests()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 	}
 
 	[Fact]

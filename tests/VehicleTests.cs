@@ -7,7 +7,7 @@ public class VehicleTests
 {
 	public VehicleTests()
 	{
-		PlayerLoop.ResetWorld();
+		GameWorld.Clear();
 	}
 
 	static GameObject Child(GameObject parent, string name, Vector3 localPosition)

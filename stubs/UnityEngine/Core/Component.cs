@@ -49,6 +49,7 @@ namespace UnityEngine
 		{
 			if (on == onEnabled) return;
 			onEnabled = on;
+			PlayerLoop.liveVersion++;
 			Messages.Call(this, on ? info.OnEnable : info.OnDisable, null);
 		}
 

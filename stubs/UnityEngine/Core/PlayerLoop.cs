@@ -59,11 +59,23 @@ namespace UnityEngine
 			Application.RunPendingLoad();
 		}
 
+		// The enabled components on active objects, rebuilt when any of them changes (the list is never mutated).
+		internal static int liveVersion;
+		static int builtVersion = -1;
+		static List<Component> live;
 		static List<Component> Live()
 		{
-			var list = new List<Component>();
-			foreach (var go in GameObject.sceneObjects) if (go.activeInHierarchy) foreach (var c in go.components) if (c.onEnabled) list.Add(c);
-			return list;
+			if (builtVersion == liveVersion) return live;
+			live = new List<Component>();
+			foreach (var go in GameObject.sceneObjects) if (go.transform.parent == null) AddLive(go, live);
+			builtVersion = liveVersion;
+			return live;
+		}
+		static void AddLive(GameObject go, List<Component> list)
+		{
+			if (!go.m_Active) return;
+			foreach (var c in go.components) if (c.onEnabled) list.Add(c);
+			foreach (var t in go.transform.children) AddLive(t.gameObject, list);
 		}
 		static void Starts()
 		{
@@ -87,6 +99,7 @@ namespace UnityEngine
 		{
 			foreach (var go in GameObject.sceneObjects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			GameObject.sceneObjects.Clear();
+			liveVersion++;
 			Object.pendingDestroys.Clear();
 			Coroutines.running.Clear();
 			posted.Clear();

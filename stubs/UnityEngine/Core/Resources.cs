@@ -30,6 +30,7 @@ namespace UnityEngine
 				}
 				root.transform.DetachFromParent();
 				root.m_Active = true;
+				PlayerLoop.liveVersion++;
 			}
 			registry.Add((path, asset));
 		}

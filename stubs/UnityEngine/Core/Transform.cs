@@ -103,6 +103,7 @@ namespace UnityEngine
 			bool was = go.activeInHierarchy;
 			DetachFromParent();
 			m_Parent = p;
+			PlayerLoop.liveVersion++;
 			if (p != null) p.children.Add(this);
 			if (worldPositionStays)
 			{
