@@ -64,11 +64,15 @@ public class Commands
 		return float.Parse(parts[i], CultureInfo.InvariantCulture);
 	}
 
+	// NAME, or NAME#k: the k-th active object of that name (1-based, in scene order), for clones sharing a name.
 	static GameObject Find(string name)
 	{
 		var go = GameObject.Find(name);
 		if (go != null)
 			return go;
+		int hash = name.LastIndexOf('#'), k;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out k) && k > 0)
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hash)).Skip(k - 1).FirstOrDefault();
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
 	}
 

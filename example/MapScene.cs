@@ -46,7 +46,7 @@ public static partial class MapScenes
 		Portal("CarWashPortal", new Vector3(0, 0, 40), 180, "CarWashScene", null, ui, -2.25f);
 		Portal("StadiumPortal", new Vector3(40, 0, 0), 270, "StuntScene", stadium, ui, -0.75f);
 		Portal("JailPortal", new Vector3(-60, 0, -40), 0, "MapScene", jail, ui, 0.75f);
-		Portal("ChasePortal", new Vector3(40, 0, 40), 225, "MapScene", chase, ui, 2.25f);
+		Portal("ChasePortal", new Vector3(40, 0, 40), 270, "MapScene", chase, ui, 2.25f);
 		Portal("HospitalPortal", new Vector3(-40, 0, 40), 135, "MapScene", hospital, ui, 3.75f);
 
 		MapEffects();
@@ -134,16 +134,18 @@ public static partial class MapScenes
 
 	static GameObject ChaseMission(Transform ui, ParticleSystem winParticles, TextMesh missionComplete)
 	{
-		var go = Build.Obj("CarChaseMission", null, new Vector3(70, 0, 40));
+		// The getaway car starts 10 north of the chase portal and first runs straight north, on the
+		// line of a car dropped at the portal by the mission timer (facing north).
+		var go = Build.Obj("CarChaseMission", null, new Vector3(40, 0, 50));
 		var routes = new[]
 		{
-			new[] { new Vector3(0, 0, 20), new Vector3(20, 0, 20), new Vector3(20, 0, -40), new Vector3(0, 0, -40) },
-			new[] { new Vector3(0, 0, 30), new Vector3(30, 0, 30), new Vector3(30, 0, -60), new Vector3(-10, 0, -60) },
+			new[] { Vector3.zero, new Vector3(0, 0, 90), new Vector3(30, 0, 90), new Vector3(30, 0, -10) },
+			new[] { Vector3.zero, new Vector3(0, 0, 95), new Vector3(40, 0, 95), new Vector3(40, 0, -20) },
 		};
 		for (int i = 0; i < routes.Length; i++)
 		{
-			var level = Build.Add<CarChaseLevel>(Build.Obj("CarChaseLevel" + (i + 1), go.transform));
-			var circuit = Build.Obj("ChaseCircuit" + (i + 1), level.transform);
+			var level = Build.Add<CarChaseLevel>(Build.Obj("CarChaseLevel" + (i + 1), go.transform, Vector3.zero));
+			var circuit = Build.Obj("ChaseCircuit" + (i + 1), level.transform, Vector3.zero);
 			for (int w = 0; w < routes[i].Length; w++)
 				Build.Obj("Waypoint" + w, circuit.transform, routes[i][w]);
 			level.waypointCircuit = circuit.AddComponent<WaypointCircuit>();

@@ -320,7 +320,7 @@ public class MainMapController : MonoBehaviour
 	{
 		PlayerPrefs.SetString(nextPortalKey, portal.name);
 		PlayerPrefs.SetFloat(nextTimeLimitKey,timeLimit);
-		PlayerPrefs.SetInt(nextPortalIsMissionKey,isMission?0:1);
+		PlayerPrefs.SetInt(nextPortalIsMissionKey,isMission?1:0);
 	}
 
 	public static void SetTargetPortal(MapPortal portal)

@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class SceneTransitionManager : MonoBehaviour
 {
-	public const string AdSceneName = "AdScene";
-	public const string PostAdSceneKey = "PostAdScene";
+	const string AdSceneName = "AdScene";
+	const string PostAdSceneKey = "PostAdScene";
 	const float fadeDuration = 0.5f;
 
 	static SceneTransitionManager current;

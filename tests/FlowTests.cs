@@ -17,32 +17,6 @@ public class FlowTests
 		return iap;
 	}
 
-	static TextMesh Text(string name, Transform parent = null)
-	{
-		var text = new GameObject(name).AddComponent<TextMesh>();
-		text.transform.parent = parent;
-		return text;
-	}
-
-	static void RegisterScenes()
-	{
-		Application.RegisterLevel("GarageScene", () => new GameObject("Garage"));
-		Application.RegisterLevel("MapScene", () => new GameObject("Map"));
-		Application.RegisterLevel("AdScene", () =>
-		{
-			var ad = new GameObject("AdSceneManager").AddComponent<AdSceneManager>();
-			ad.iapInterface = Iap();
-			ad.unlockButton = new GameObject("UnlockButton").AddComponent<ButtonIn3D>();
-			ad.noButton = new GameObject("NoButton").AddComponent<ButtonIn3D>();
-			ad.noButton.keyMappingName = "Jump";
-			ad.cost = Text("Cost");
-			ad.parentGateMessage = Text("ParentGate");
-			ad.purchaseResultOverlay = new GameObject("PurchaseResult");
-			Text("PurchaseResultText", ad.purchaseResultOverlay.transform);
-		});
-		Application.LoadLevel("GarageScene");
-	}
-
 	[Fact]
 	public void CarLoaderLoadsTheSavedVehicleInItsSavedColour()
 	{
@@ -80,33 +54,23 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void FreeEditionTransitionPassesTheAdSceneThenGoesOnAfterNoThanks()
+	public void TransitionPassesTheAdSceneInTheFreeEditionAndGoesStraightWhenPaid()
 	{
-		GameWorld.Clear();
-		RegisterScenes();
+		GameWorld.Reset();
+		var c = GameWorld.Open("TitleScene", System.IO.TextWriter.Null);
+		c.Execute("wait 1");
+		SceneTransitionManager.StartFadeToNextScreen("GarageScene");
 		SceneTransitionManager.StartFadeToNextScreen("MapScene");
-		PlayerLoop.Run(2f);
+		c.Execute("wait 2");
 		Assert.Equal("AdScene", Application.loadedLevelName);
-		Assert.Equal("MapScene", PlayerPrefs.GetString("PostAdScene"));
+		Assert.Equal("GarageScene", PlayerPrefs.GetString("PostAdScene"));
+		c.Execute("tap NoButton");
+		c.Execute("wait 2");
+		Assert.Equal("GarageScene", Application.loadedLevelName);
 
-		Button2D.externalTapHeld = false;
-		Input.SetKey(KeyCode.Space, true);
-		PlayerLoop.Step();
-		Input.SetKey(KeyCode.Space, false);
-		PlayerLoop.Run(2f);
-		Assert.Equal("MapScene", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void PaidEditionTransitionGoesStraightToTheScene()
-	{
-		GameWorld.Clear();
-		RegisterScenes();
 		FreeVsPaidManager.SetToPaidVersion();
-		SceneTransitionManager.StartFadeToNextScreen("MapScene");
-		PlayerLoop.Run(2f);
-
-		Assert.Equal("MapScene", Application.loadedLevelName);
-		Assert.False(PlayerPrefs.HasKey("PostAdScene"));
+		SceneTransitionManager.StartFadeToNextScreen("TitleScene");
+		c.Execute("wait 2");
+		Assert.Equal("TitleScene", Application.loadedLevelName);
 	}
 }

@@ -27,15 +27,6 @@ public class MapSceneTests
 		return done();
 	}
 
-	static void Click(Vector3 screen)
-	{
-		Input.SetMousePosition(screen);
-		Input.SetMouseButton(0, true);
-		PlayerLoop.Step();
-		Input.SetMouseButton(0, false);
-		PlayerLoop.Step();
-	}
-
 	static GameObject Car { get { return CarLoader.playerGameObject; } }
 
 	static void Teleport(Vector3 position, float yaw)
@@ -169,8 +160,8 @@ public class MapSceneTests
 		Cmd("wait 1.5");
 		Cmd("tap JailContinueButton");
 		Cmd("wait 2");
-		foreach (var convict in UnityEngine.Object.FindObjectsOfType<Convict>())
-			Click(Camera.main.WorldToScreenPoint(convict.transform.position + Vector3.up));
+		for (int k = 1; k <= UnityEngine.Object.FindObjectsOfType<Convict>().Length; k++)
+			Cmd("tap Convict(Clone)#" + k);
 		Assert.All(UnityEngine.Object.FindObjectsOfType<Convict>(), c => Assert.True(c.isCaptured));
 		Cmd("wait 0.2");
 		Assert.Equal("Mission Complete!", GameObject.Find("MissionCompleteText").GetComponent<TextMesh>().text);
@@ -181,18 +172,18 @@ public class MapSceneTests
 	[Fact]
 	public void CarChaseWonByRammingTheOpponent()
 	{
+		// As typed: the marker's target times out onto the portal, which drops the car facing the getaway car.
 		Load("MapScene");
 		Cmd("wait 4");
-		Teleport(GameObject.Find("ChasePortal").transform.position, 45);
-		Cmd("wait 1.5");
+		Cmd("tap ChasePortalMarker");
+		Cmd("wait 121");
 		Cmd("tap ChaseContinueButton");
+		Cmd("hold AccelerateButton 2.5");
 		var text = GameObject.Find("MissionCompleteText").GetComponent<TextMesh>();
-		for (int hit = 0; hit < 6 && text.text == ""; hit++)
+		for (int ram = 0; ram < 4 && text.text == ""; ram++)
 		{
-			var opponent = CarLoader.opponentGameObject.transform;
-			Teleport(opponent.position - opponent.forward * 6, opponent.eulerAngles.y);
-			Car.GetComponent<Rigidbody>().velocity = opponent.forward * 15 + opponent.GetComponent<Rigidbody>().velocity;
-			Cmd("wait 3.2");
+			Cmd("hold BrakeButton 1");
+			Cmd("hold AccelerateButton 2.5");
 		}
 		Assert.Equal("Mission Complete!", text.text);
 		Assert.Equal(1f, PlayerPrefs.GetFloat("ChaseMissionCompleted"));

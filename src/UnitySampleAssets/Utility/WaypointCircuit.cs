@@ -5,7 +5,7 @@ namespace UnitySampleAssets.Utility
 	// A closed loop through its child transforms, in child order; distances are measured along it.
 	public class WaypointCircuit : MonoBehaviour
 	{
-		public Transform[] Waypoints
+		Transform[] Waypoints
 		{
 			get
 			{

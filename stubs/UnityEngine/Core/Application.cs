@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13,
+		OSXEditor = 0, IPhonePlayer = 8, LinuxPlayer = 13,
 		MetroPlayerX86 = 18, MetroPlayerX64 = 19, MetroPlayerARM = 20,
 	}
 
@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; } = -1;
 		public static bool isLoadingLevel { get; private set; }
@@ -36,9 +35,7 @@ namespace UnityEngine
 
 		public static void RegisterLevel(string name, Action build) { levels.Add((name, build)); }
 		public static void LoadLevel(string name) { Request(levels.FindIndex(l => l.name == name), name, null); }
-		public static void LoadLevel(int index) { Request(index, index.ToString(), null); }
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Request(levels.FindIndex(l => l.name == name), name, op); return op; }
-		public static AsyncOperation LoadLevelAsync(int index) { var op = new AsyncOperation(); Request(index, index.ToString(), op); return op; }
 
 		static void Request(int index, string what, AsyncOperation op)
 		{
@@ -80,8 +77,6 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
-
 		internal static void Reset()
 		{
 			levels.Clear();
@@ -96,13 +91,10 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static float dpi { get { return 96f; } }
 	}
 
 	public static class SystemInfo
 	{
 		public static bool supportsAccelerometer { get { return false; } }
-		public static string deviceUniqueIdentifier { get { return "standin-device"; } }
-		public static string deviceModel { get { return "Linux stand-in"; } }
 	}
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -104,7 +102,6 @@ namespace UnityEngine
 			co.done = true;
 			running.Remove(co);
 		}
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine) { foreach (var co in running.ToArray()) if (co.owner == (object)owner && co.routine == routine) Stop(co); }
 		internal static void StopAll(Component owner)
 		{
 			if (running.Count == 0) return;

@@ -35,7 +35,6 @@ namespace UnityEngine
 			}
 			pendingDestroys.Add((obj, Time.timeD + t));
 		}
-		public static void DestroyImmediate(Object obj) { if (obj is Transform) Destroy(obj); else DestroyNow(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -131,7 +130,7 @@ namespace UnityEngine
 			var list = new List<FieldInfo>();
 			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized) list.Add(f);
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) list.Add(f);
 			return serializedFields[type] = list.ToArray();
 		}
 

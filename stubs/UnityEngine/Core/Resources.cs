@@ -6,10 +6,7 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
-		public TextAsset(string text) { this.text = text; }
 		public string text { get; set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public override string ToString() { return text; }
 	}
 
@@ -42,7 +39,6 @@ namespace UnityEngine
 			foreach (var (p, a) in registry) if (p == path && systemTypeInstance.IsInstanceOfType(a) && a) return a;
 			return null;
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{

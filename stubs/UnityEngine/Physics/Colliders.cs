@@ -74,7 +74,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 		internal override void LocalBox(out Vector3 c, out Vector3 s)
 		{
 			MeshFilter f = GetComponent<MeshFilter>();
@@ -90,17 +89,11 @@ namespace UnityEngine
 		public float spring, damper, targetPosition;
 	}
 
-	[Serializable]
-	public struct WheelFrictionCurve
-	{
-		public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
-	}
-
 	public struct WheelHit
 	{
 		public Collider collider;
 		public Vector3 point, normal, forwardDir, sidewaysDir;
-		public float force, forwardSlip, sidewaysSlip;
+		public float force;
 	}
 
 	// A downward ray of radius + suspensionDistance from the wheel's centre, ignoring its own rigidbody's colliders, cast by
@@ -108,10 +101,8 @@ namespace UnityEngine
 	public class WheelCollider : Collider
 	{
 		public Vector3 center;
-		public float radius = 0.5f, suspensionDistance = 0.3f, mass = 20f, wheelDampingRate = 0.25f, forceAppPointDistance;
+		public float radius = 0.5f, suspensionDistance = 0.3f;
 		public JointSpring suspensionSpring = new JointSpring { spring = 35000f, damper = 4500f, targetPosition = 0.5f };
-		public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
 		float m_MotorTorque, m_BrakeTorque, m_SteerAngle;
 		public float motorTorque { get { return m_MotorTorque; } set { m_MotorTorque = value; } }
 		public float brakeTorque { get { return m_BrakeTorque; } set { m_BrakeTorque = value; } }

@@ -7,11 +7,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -68,8 +65,6 @@ namespace UnityEngine
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-		public static bool anyKey { get { return s_Now.Count > 0; } }
-		public static bool anyKeyDown { get { foreach (var k in s_Now) if (!s_Prev.Contains(k)) return true; return false; } }
 
 		public static bool GetKey(KeyCode key) { return s_Now.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Now.Contains(key) && !s_Prev.Contains(key); }
@@ -78,19 +73,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		static KeyCode[] Buttons(string name)
-		{
-			switch (name)
-			{
-				case "Jump": return new[] { KeyCode.Space };
-				case "Fire1": return new[] { KeyCode.Mouse0, KeyCode.LeftControl };
-				case "Fire2": return new[] { KeyCode.Mouse1, KeyCode.LeftAlt };
-				case "Fire3": return new[] { KeyCode.Mouse2, KeyCode.LeftShift };
-				case "Submit": return new[] { KeyCode.Return, KeyCode.KeypadEnter };
-				case "Cancel": return new[] { KeyCode.Escape };
-				default: return new KeyCode[0];
-			}
-		}
+		// The only named button the game reads; others are not pressed.
+		static KeyCode[] Buttons(string name) { return name == "Jump" ? new[] { KeyCode.Space } : new KeyCode[0]; }
 		public static bool GetButton(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKey(k)) return true; return false; }
 		public static bool GetButtonDown(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKeyDown(k)) return true; return false; }
 		public static bool GetButtonUp(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKeyUp(k)) return true; return false; }

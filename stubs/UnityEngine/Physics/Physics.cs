@@ -11,7 +11,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
-		public Vector3 impulse { get; internal set; }
 		Component Owner { get { return (object)rigidbody != null ? rigidbody : (Component)collider; } }
 		public Transform transform { get { return Owner.transform; } }
 		public GameObject gameObject { get { return Owner.gameObject; } }
@@ -37,7 +35,7 @@ namespace UnityEngine
 
 	public class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		const float Skin = 0.001f;
 
@@ -84,34 +82,9 @@ namespace UnityEngine
 			}
 			if (ignore) ignored.Add((collider1, collider2)); else ignored.Remove((collider1, collider2));
 		}
-		public static bool GetIgnoreCollision(Collider collider1, Collider collider2) { return ignored.Contains((collider1, collider2)); }
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h; return Cast(origin, direction.normalized, maxDistance, layerMask, out h);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction.normalized, maxDistance, layerMask, out hitInfo);
-		}
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h; return Cast(ray.origin, ray.direction, maxDistance, layerMask, out h);
-		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
-		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
-		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			var hits = new List<RaycastHit>();
-			Walk(origin, direction.normalized, maxDistance, layerMask, hits);
-			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
-			return hits.ToArray();
 		}
 
 		// Nearest hit against the enabled colliders of active objects (wheel colliders are rays, not targets).

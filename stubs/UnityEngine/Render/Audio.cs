@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
 	public class AudioClip : Object
 	{
 		// Seconds; 0 (unknown) means a non-looping play never ends by itself.
@@ -24,25 +22,13 @@ namespace UnityEngine
 		[field: SerializeField] public float volume { get; set; } = 1f;
 		[field: SerializeField] public float pitch { get; set; } = 1f;
 		[field: SerializeField] public bool loop { get; set; }
-		[field: SerializeField] public bool mute { get; set; }
 		[field: SerializeField] public bool playOnAwake { get; set; } = true;
-		[field: SerializeField] public float minDistance { get; set; } = 1f;
-		[field: SerializeField] public float maxDistance { get; set; } = 500f;
-		[field: SerializeField] public float dopplerLevel { get; set; } = 1f;
-		[field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
-		[field: SerializeField] public int priority { get; set; } = 128;
 		bool playing, paused;
 		float offset, since;
 
 		// Clip seconds played, in unscaled time (audio ignores timeScale).
 		float Elapsed => offset + (playing && !paused ? (Time.realtimeSinceStartup - since) * Mathf.Abs(pitch) : 0f);
 		public bool isPlaying => playing && !paused && clip != null && (loop || clip.length <= 0f || Elapsed < clip.length);
-
-		public float time
-		{
-			get { float e = Elapsed, l = clip != null ? clip.length : 0f; return l <= 0f ? e : loop ? e % l : Mathf.Min(e, l); }
-			set { offset = value; since = Time.realtimeSinceStartup; }
-		}
 
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
 		void OnDisable() { Stop(); }
@@ -62,8 +48,6 @@ namespace UnityEngine
 
 		public void Stop() { playing = paused = false; offset = 0f; }
 		public void Pause() { if (playing && !paused) { offset = Elapsed; paused = true; } }
-		public void UnPause() { if (paused) { paused = false; since = Time.realtimeSinceStartup; } }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) clipsPlayedLastFrame.Add(clip.name); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { if (clip != null) clipsPlayedLastFrame.Add(clip.name); }
 	}
 }

@@ -8,25 +8,14 @@ namespace UnityEngine
 	{
 		[field: SerializeField] public float duration { get; set; } = 5f;
 		[field: SerializeField] public bool loop { get; set; } = true;
-		[field: SerializeField] public bool playOnAwake { get; set; } = true;
-		[field: SerializeField] public float startDelay { get; set; }
 		[field: SerializeField] public float startLifetime { get; set; } = 5f;
-		[field: SerializeField] public float startSpeed { get; set; } = 5f;
-		[field: SerializeField] public float startSize { get; set; } = 1f;
-		[field: SerializeField] public float startRotation { get; set; }
-		[field: SerializeField] public Color startColor { get; set; } = Color.white;
-		[field: SerializeField] public float gravityModifier { get; set; }
 		[field: SerializeField] public float playbackSpeed { get; set; } = 1f;
 		[field: SerializeField] public float emissionRate { get; set; } = 10f;
-		[field: SerializeField] public bool enableEmission { get; set; } = true;
-		[field: SerializeField] public int maxParticles { get; set; } = 1000;
 		int state;
 		float offset, since;
 
 		float Elapsed => offset + (state == 1 ? (Time.time - since) * playbackSpeed : 0f);
 		public bool isPlaying => state == 1 && (loop || Elapsed < duration + startLifetime);
-		public bool isPaused => state == 2;
-		public bool isStopped => !isPlaying && !isPaused;
 
 		public float time
 		{
@@ -34,7 +23,7 @@ namespace UnityEngine
 			set { offset = value; since = Time.time; }
 		}
 
-		void OnEnable() { if (playOnAwake) Play(false); }
+		void OnEnable() { Play(false); }
 		void OnDisable() { Stop(false); }
 
 		delegate void Each(ParticleSystem p);
@@ -65,13 +54,11 @@ namespace UnityEngine
 		public void Pause(bool withChildren = true) { ForAll(withChildren, p => { if (p.state == 1) { p.offset = p.Elapsed; p.state = 2; } }); }
 		// No particles are simulated, so there is nothing to clear or emit.
 		public void Clear(bool withChildren = true) { }
-		public void Emit(int count) { }
-		public bool IsAlive(bool withChildren = true) { bool alive = false; ForAll(withChildren, p => alive |= !p.isStopped); return alive; }
 	}
 
 	public class RuntimeAnimatorController : Object { }
 
-	public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarTarget { Root }
 
 	public struct MatchTargetWeightMask
 	{
@@ -82,12 +69,10 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		public int fullPathHash, shortNameHash, tagHash;
+		public int fullPathHash, shortNameHash;
 		public float normalizedTime, length;
 		public bool loop;
 		public int nameHash => fullPathHash;
-		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
-		public bool IsTag(string tag) => Animator.StringToHash(tag) == tagHash;
 	}
 
 	// Parameters and the current state of each layer, set by Play; there is no state machine, so no transitions.
@@ -95,10 +80,8 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		[field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		[field: SerializeField] public bool applyRootMotion { get; set; }
 		public float speed { get; set; } = 1f;
 		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-		readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 		readonly Dictionary<int, float> stateStart = new Dictionary<int, float>();
 
@@ -115,25 +98,12 @@ namespace UnityEngine
 		}
 
 		public int layerCount => runtimeAnimatorController != null ? 1 : 0;
-		public float GetLayerWeight(int layerIndex) { float w; return weights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
-		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 		float Get(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
 		public float GetFloat(string name) => Get(StringToHash(name));
-		public float GetFloat(int id) => Get(id);
 		public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { floats[id] = value; }
 		public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
-		public bool GetBool(int id) => Get(id) != 0f;
 		public void SetBool(string name, bool value) { floats[StringToHash(name)] = value ? 1f : 0f; }
-		public void SetBool(int id, bool value) { floats[id] = value ? 1f : 0f; }
-		public int GetInteger(string name) => (int)Get(StringToHash(name));
-		public int GetInteger(int id) => (int)Get(id);
-		public void SetInteger(string name, int value) { floats[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { floats[id] = value; }
-		public void SetTrigger(string name) { SetBool(name, true); }
-		public void SetTrigger(int id) { SetBool(id, true); }
-		public void ResetTrigger(string name) { SetBool(name, false); }
-		public void ResetTrigger(int id) { SetBool(id, false); }
 		public bool IsInTransition(int layerIndex) => false;
 		public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
 
@@ -142,11 +112,6 @@ namespace UnityEngine
 			int l = layer < 0 ? 0 : layer;
 			string full = stateName.Contains(".") ? stateName : (l == 0 ? "Base Layer" : "Layer" + (l + 1)) + "." + stateName;
 			SetState(l, StringToHash(full), StringToHash(full.Substring(full.LastIndexOf('.') + 1)), normalizedTime);
-		}
-
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-		{
-			SetState(layer < 0 ? 0 : layer, stateNameHash, stateNameHash, normalizedTime);
 		}
 
 		void SetState(int layer, int full, int shortName, float normalizedTime)

@@ -4,29 +4,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	[Serializable]
 	public class GUIContent
 	{
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
-
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
-		public static GUIContent none => new GUIContent();
 	}
 
 	[Serializable]
 	public class GUIStyleState
 	{
 		public Texture2D background;
-		public Color textColor = Color.black;
 	}
 
 	[Serializable]
@@ -35,21 +27,10 @@ namespace UnityEngine
 		public string name = "";
 		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool wordWrap, richText = true;
-		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
+		public GUIStyleState normal = new GUIStyleState();
 
 		public GUIStyle() { }
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name; font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle;
-			alignment = other.alignment; wordWrap = other.wordWrap; richText = other.richText;
-			normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
-		}
-
-		static GUIStyleState Copy(GUIStyleState s) => new GUIStyleState { background = s.background, textColor = s.textColor };
 		public static GUIStyle none => new GUIStyle();
 
 		// No font rendering here: glyphs are taken as half an em wide and lines 1.2 em high (default 13 pixels).
@@ -64,12 +45,6 @@ namespace UnityEngine
 			if (content?.image != null)
 				size = new Vector2(size.x + content.image.width, Mathf.Max(size.y, content.image.height));
 			return size;
-		}
-
-		public float CalcHeight(GUIContent content, float width)
-		{
-			Vector2 s = CalcSize(content);
-			return wordWrap && width > 0f && s.x > width ? s.y * Mathf.Ceil(s.x / width) : s.y;
 		}
 	}
 
@@ -162,12 +137,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text, GUIStyle style = null) { Draw(new GUIContent(text)); }
 		public static void Label(Rect position, Texture image, GUIStyle style = null) { Draw(new GUIContent(image)); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style = null) { Draw(content); }
-		public static void Box(Rect position, string text, GUIStyle style = null) { Draw(new GUIContent(text)); }
-		public static void Box(Rect position, Texture image, GUIStyle style = null) { Draw(new GUIContent(image)); }
-		public static void Box(Rect position, GUIContent content, GUIStyle style = null) { Draw(content); }
 		public static bool Button(Rect position, string text, GUIStyle style = null) => Button(position, new GUIContent(text), style);
-		public static bool Button(Rect position, Texture image, GUIStyle style = null) => Button(position, new GUIContent(image), style);
 		public static bool Button(Rect position, GUIContent content, GUIStyle style = null) { Draw(content); return Pressed(position); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true, float imageAspect = 0f) { }
 

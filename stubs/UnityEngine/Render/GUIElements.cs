@@ -2,8 +2,6 @@
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class GUIElement : Behaviour
 	{
@@ -39,14 +37,6 @@ namespace UnityEngine
 		Material m_Material;
 		[field: SerializeField] public string text { get; set; } = "";
 		[field: SerializeField] public Color color { get; set; } = Color.white;
-		[field: SerializeField] public Font font { get; set; }
-		[field: SerializeField] public int fontSize { get; set; }
-		[field: SerializeField] public FontStyle fontStyle { get; set; }
-		[field: SerializeField] public TextAnchor anchor { get; set; }
-		[field: SerializeField] public TextAlignment alignment { get; set; }
-		[field: SerializeField] public Vector2 pixelOffset { get; set; }
-		[field: SerializeField] public float lineSpacing { get; set; } = 1f;
-		[field: SerializeField] public bool richText { get; set; } = true;
 
 		public Material material
 		{
@@ -59,15 +49,10 @@ namespace UnityEngine
 	{
 		[field: SerializeField] public string text { get; set; } = "";
 		[field: SerializeField] public Color color { get; set; } = Color.white;
-		[field: SerializeField] public Font font { get; set; }
 		[field: SerializeField] public int fontSize { get; set; }
-		[field: SerializeField] public FontStyle fontStyle { get; set; }
 		[field: SerializeField] public float characterSize { get; set; } = 1f;
 		[field: SerializeField] public float lineSpacing { get; set; } = 1f;
-		[field: SerializeField] public float offsetZ { get; set; }
 		[field: SerializeField] public TextAnchor anchor { get; set; }
-		[field: SerializeField] public TextAlignment alignment { get; set; }
-		[field: SerializeField] public bool richText { get; set; } = true;
 
 		// Estimate of the text's box in local units: glyphs half an em wide, an em being fontSize (default 13) x characterSize / 10.
 		internal Bounds LocalBounds()

@@ -8,8 +8,6 @@ namespace UnityEngine
 		[SerializeField] Material[] m_Materials = new Material[0];
 		readonly HashSet<Material> instances = new HashSet<Material>();
 		[field: SerializeField] public bool enabled { get; set; } = true;
-		[field: SerializeField] public int sortingOrder { get; set; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 
 		// First access gives this renderer its own copy ("name (Instance)"); an empty slot gets Unity's default material.
 		Material Instance(int i)
@@ -35,19 +33,6 @@ namespace UnityEngine
 		{
 			get { if (m_Materials.Length == 0) m_Materials = new Material[1]; return Instance(0); }
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
-
-		public Material[] materials
-		{
-			get
-			{
-				for (int i = 0; i < m_Materials.Length; i++)
-					Instance(i);
-				return (Material[])m_Materials.Clone();
-			}
-			set { sharedMaterials = value; }
 		}
 
 		// World box of the mesh's bounds (a unit box without a mesh; a text box for a TextMesh) through the transform.
@@ -76,9 +61,6 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer
 	{
 		[field: SerializeField] public float time { get; set; } = 5f;
-		[field: SerializeField] public float startWidth { get; set; } = 1f;
-		[field: SerializeField] public float endWidth { get; set; }
-		[field: SerializeField] public bool autodestruct { get; set; }
 	}
 
 	public class MeshFilter : Component
@@ -86,35 +68,17 @@ namespace UnityEngine
 		[SerializeField] Mesh m_Mesh;
 		bool own;
 		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; own = false; } }
-
-		// As Unity: the first read of `mesh` gives this filter its own copy of the shared mesh.
-		public Mesh mesh
-		{
-			get
-			{
-				if (!own)
-				{
-					m_Mesh = m_Mesh != null ? m_Mesh.Copy() : new Mesh();
-					own = true;
-				}
-				return m_Mesh;
-			}
-			set { sharedMesh = value; }
-		}
 	}
 
-	public enum LightType { Spot, Directional, Point, Area }
+	public enum LightType { Spot, Point }
 
 	public class Light : Behaviour
 	{
 		[field: SerializeField] public LightType type { get; set; } = LightType.Point;
 		[field: SerializeField] public Color color { get; set; } = Color.white;
-		[field: SerializeField] public float intensity { get; set; } = 1f;
-		[field: SerializeField] public float range { get; set; } = 10f;
-		[field: SerializeField] public float spotAngle { get; set; } = 30f;
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
 	public sealed class RenderSettings
 	{
@@ -142,9 +106,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TransparencySortMode { Default, Perspective, Orthographic }
-	public enum SpriteAlignment { Center, TopLeft, TopCenter, TopRight, LeftCenter, RightCenter, BottomLeft, BottomCenter, BottomRight, Custom }
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+	public enum TransparencySortMode { Perspective }
+	public enum SpriteAlignment { Center }
+	public enum AndroidActivityIndicatorStyle { Large = 0 }
 
 	// No device here: the activity indicator and vibration do nothing.
 	public sealed class Handheld
@@ -152,6 +116,5 @@ namespace UnityEngine
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
 		public static void StartActivityIndicator() { }
 		public static void StopActivityIndicator() { }
-		public static void Vibrate() { }
 	}
 }
