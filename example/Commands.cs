@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 // The host's commands (DESIGN.md section 5): drives the frame loop and the input, prints what the screen shows.
@@ -179,15 +177,9 @@ public class Commands
 			+ (body != null ? " velocity " + body.velocity : ""));
 	}
 
-	// PlayerPrefs has no listing in Unity's API: read the stand-in's store.
 	void Prefs()
 	{
-		var field = typeof(PlayerPrefs).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
-			.FirstOrDefault(f => typeof(IDictionary).IsAssignableFrom(f.FieldType));
-		var store = field != null ? field.GetValue(null) as IDictionary : null;
-		if (store == null)
-			return;
-		foreach (DictionaryEntry e in store)
+		foreach (var e in PlayerPrefs.all)
 			output.WriteLine(e.Key + " = " + Convert.ToString(e.Value, CultureInfo.InvariantCulture));
 	}
 }

@@ -53,6 +53,8 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 		internal static void Reset() { prefs.Clear(); file = null; }
+		// Host-facing: every key and value, for the example's prefs command.
+		public static IEnumerable<KeyValuePair<string, object>> all { get { return prefs; } }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
