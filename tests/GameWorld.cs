@@ -55,4 +55,14 @@ public static class GameWorld
 		Reset();
 		return Open(scene, output);
 	}
+
+	// The text of a TextMesh or GUIText object, or null when there is no such object.
+	public static string Text(string name)
+	{
+		var go = GameObject.Find(name);
+		if (go == null)
+			return null;
+		var mesh = go.GetComponent<TextMesh>();
+		return mesh != null ? mesh.text : go.GetComponent<GUIText>().text;
+	}
 }

@@ -8,15 +8,6 @@ public class MenuSceneTests
 {
 	readonly StringWriter output = new StringWriter();
 
-	static string Text(string name)
-	{
-		var go = GameObject.Find(name);
-		if (go == null)
-			return null;
-		var mesh = go.GetComponent<TextMesh>();
-		return mesh != null ? mesh.text : go.GetComponent<GUIText>().text;
-	}
-
 	static bool Active(string name)
 	{
 		return GameObject.Find(name) != null;
@@ -25,12 +16,12 @@ public class MenuSceneTests
 	// Browses the garage carousel with the back button until the item name reads the title.
 	static void BrowseTo(Commands c, string title)
 	{
-		for (int i = 0; i < 4 && Text("ItemNameText") != title; i++)
+		for (int i = 0; i < 4 && GameWorld.Text("ItemNameText") != title; i++)
 		{
 			c.Execute("tap BackButton");
 			c.Execute("wait 3.5");
 		}
-		Assert.Equal(title, Text("ItemNameText"));
+		Assert.Equal(title, GameWorld.Text("ItemNameText"));
 	}
 
 	[Fact]
@@ -94,8 +85,8 @@ public class MenuSceneTests
 		c.Execute("wait 1");
 		Assert.False(Active("GoButton"));
 		Assert.True(Active("GameOverOverlay/ConnectText"));
-		Assert.Equal("Lives : 0", Text("Lives Text"));
-		Assert.StartsWith("More lives timer: 14:", Text("Delay Text"));
+		Assert.Equal("Lives : 0", GameWorld.Text("Lives Text"));
+		Assert.StartsWith("More lives timer: 14:", GameWorld.Text("Delay Text"));
 	}
 
 	[Fact]
@@ -123,7 +114,7 @@ public class MenuSceneTests
 		c.Execute("wait 3.5");
 		c.Execute("tap ForwardButton");
 		c.Execute("wait 3.5");
-		Assert.Equal("Police Car", Text("ItemNameText"));
+		Assert.Equal("Police Car", GameWorld.Text("ItemNameText"));
 		c.Execute("tap ColorButton2");
 		Assert.Equal(3, PlayerPrefs.GetInt("VehicleColor"));
 		Assert.Equal(2, GameObject.Find("PoliceCar").GetComponent<ColorSwitcher>().currentColorIndex);
@@ -156,7 +147,7 @@ public class MenuSceneTests
 		BrowseTo(c, "Fire Truck");
 		Assert.False(Active("GoButton"));
 		c.Execute("hold BuyButton 0.5");
-		Assert.StartsWith("Unable to purchase", Text("PurchaseResultText"));
+		Assert.StartsWith("Unable to purchase", GameWorld.Text("PurchaseResultText"));
 		Assert.True(FreeVsPaidManager.isFreeVersion);
 	}
 
@@ -195,8 +186,8 @@ public class MenuSceneTests
 		WinSceneControllerV2.RecordContestResult("StuntScene", 42);
 		var c = GameWorld.Open("WinScene", output);
 		c.Execute("wait 0.5");
-		Assert.Equal("New High Score!", Text("ScoreTitleText"));
-		Assert.Equal("42", Text("ScoreValueText"));
+		Assert.Equal("New High Score!", GameWorld.Text("ScoreTitleText"));
+		Assert.Equal("42", GameWorld.Text("ScoreValueText"));
 		Assert.Equal(42, WinSceneControllerV2.GetAlltimeBestResult("StuntScene"));
 		c.Execute("tap ContinueButton");
 		c.Execute("wait 1");
