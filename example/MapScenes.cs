@@ -7,7 +7,6 @@ public static partial class MapScenes
 {
 	// The UI camera of the map sits far off the map; the 3D HUD (markers, timer, counters) lies 10 in front of it.
 	const float UiX = 1000;
-	static readonly string[] WheelNames = { "WheelFL", "WheelFR", "WheelRL", "WheelRR" };
 	static GameObject convict, boyPatient, girlPatient;
 
 	public static void Register()
@@ -42,43 +41,19 @@ public static partial class MapScenes
 		Build.Asset("AchievementOverlay", achievement);
 	}
 
-	// A getaway vehicle for the chase: like the race cars but untagged, with self-righting and skid trails.
+	// A getaway vehicle for the chase: a car shell, untagged, with self-righting and skid trails.
 	static void CriminalCar(string name, Vector3 size)
 	{
-		var p = Build.Prefab(name);
-		var body = Build.Obj("Body", p.transform, new Vector3(0, size.y / 2 + 0.3f, 0));
-		body.transform.localScale = size;
-		body.AddComponent<MeshFilter>();
-		var bodyRenderer = body.AddComponent<MeshRenderer>();
-		bodyRenderer.sharedMaterial = Build.Mat(name + "Body");
-		var wheels = Build.Obj("WheelModels", p.transform);
-		for (int i = 0; i < 4; i++)
+		var wheels = new Wheel[4];
+		var p = Prefabs.Car(name, size, size.y / 2 + 0.3f, 0.9f, 0.2f, 1200, new[] { Color.black, Color.green, Color.gray, Color.magenta }, wheels);
+		for (int i = 2; i < 4; i++)
 		{
-			var local = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, 0.4f, i < 2 ? 1.3f : -1.3f);
-			var w = Build.Obj(WheelNames[i], p.transform, local);
-			var model = Build.Obj(WheelNames[i] + "Model", wheels.transform, local);
-			model.AddComponent<MeshRenderer>().sharedMaterial = Build.Mat("Wheel");
-			var collider = w.AddComponent<WheelCollider>();
-			collider.radius = 0.4f;
-			collider.suspensionDistance = 0.2f;
-			w.AddComponent<Wheel>().wheelModel = model.transform;
-			if (i >= 2)
-			{
-				var skid = Build.Obj("SkidTrail", w.transform, new Vector3(0, -0.35f, 0));
-				skid.AddComponent<TrailRenderer>().sharedMaterial = Build.Mat("SkidMark", Color.black);
-				Build.Field(skid.AddComponent<SkidTrail>(), "persistTime", 5f);
-				Build.Field(skid.GetComponent<SkidTrail>(), "fadeDuration", 2f);
-			}
+			var skid = Build.Obj("SkidTrail", wheels[i].transform, new Vector3(0, -0.35f, 0));
+			skid.AddComponent<TrailRenderer>().sharedMaterial = Build.Mat("SkidMark", Color.black);
+			Build.Field(skid.AddComponent<SkidTrail>(), "persistTime", 5f);
+			Build.Field(skid.GetComponent<SkidTrail>(), "fadeDuration", 2f);
 		}
-		p.AddComponent<Rigidbody>().mass = 1200;
-		var box = p.AddComponent<BoxCollider>();
-		box.center = body.transform.localPosition;
-		box.size = size;
-		Build.Field(p.AddComponent<CarController>(), "maxSpeed", 20f);
-		p.AddComponent<CarAudio>().highAccelClip = Build.Clip(name + "Engine");
-		var colors = p.AddComponent<ColorSwitcher>();
-		colors.colors = new[] { Color.black, Color.green, Color.gray, Color.magenta };
-		colors.bodyRenderers = new Renderer[] { bodyRenderer };
+		Build.Field(p.GetComponent<CarController>(), "maxSpeed", 20f);
 		p.AddComponent<CarSelfRighting>();
 		Build.Asset("CriminalCars/" + name, p);
 	}

@@ -95,59 +95,72 @@ public static class Prefabs
 		return Build.Asset("Drivers/" + name, p);
 	}
 
-	// A vehicle: tag Player, Rigidbody, body BoxCollider, CarController with four Wheel + WheelCollider children,
-	// CarAudio, ColorSwitcher; the police car has sirens, the motorcycle a rider.
-	static GameObject Vehicle(string name)
+	static readonly string[] WheelNames = { "WheelFL", "WheelFR", "WheelRL", "WheelRR" };
+
+	// The shell every car shares: a painted body of the given size at bodyY, four Wheel + WheelCollider
+	// children with their models, Rigidbody, body BoxCollider, CarController, CarAudio and ColorSwitcher.
+	public static GameObject Car(string name, Vector3 size, float bodyY, float wheelX, float suspension, float mass, Color[] colors, Wheel[] wheels)
 	{
-		bool bike = name == "Motorcycle";
 		var p = Build.Prefab(name);
-		p.tag = "Player";
-		var bodyObj = Build.Obj("Body", p.transform, new Vector3(0, 0.8f, 0));
-		bodyObj.transform.localScale = bike ? new Vector3(0.5f, 0.8f, 2) : new Vector3(2, 1.2f, 4);
+		var bodyObj = Build.Obj("Body", p.transform, new Vector3(0, bodyY, 0));
+		bodyObj.transform.localScale = size;
 		bodyObj.AddComponent<MeshFilter>();
 		var bodyRenderer = bodyObj.AddComponent<MeshRenderer>();
 		bodyRenderer.sharedMaterial = Build.Mat(name + "Body");
-		var wheels = new Wheel[4];
 		var models = Build.Obj("WheelModels", p.transform);
-		string[] names = { "WheelFL", "WheelFR", "WheelRL", "WheelRR" };
 		for (int i = 0; i < 4; i++)
 		{
-			float x = bike ? 0 : (i % 2 == 0 ? -0.9f : 0.9f);
-			float z = i < 2 ? 1.3f : -1.3f;
-			var w = Build.Obj(names[i], p.transform, new Vector3(x, 0.4f, z));
-			var model = Build.Obj(names[i] + "Model", models.transform, new Vector3(x, 0.4f, z));
+			var local = new Vector3(i % 2 == 0 ? -wheelX : wheelX, 0.4f, i < 2 ? 1.3f : -1.3f);
+			var w = Build.Obj(WheelNames[i], p.transform, local);
+			var model = Build.Obj(WheelNames[i] + "Model", models.transform, local);
 			model.AddComponent<MeshFilter>();
 			model.AddComponent<MeshRenderer>().sharedMaterial = Build.Mat("Wheel");
 			var collider = w.AddComponent<WheelCollider>();
 			collider.radius = 0.4f;
-			collider.suspensionDistance = bike ? 0.35f : 0.2f;
+			collider.suspensionDistance = suspension;
 			wheels[i] = w.AddComponent<Wheel>();
 			wheels[i].wheelModel = model.transform;
+		}
+		p.AddComponent<Rigidbody>().mass = mass;
+		var box = p.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, bodyY, 0);
+		box.size = size;
+		p.AddComponent<CarController>();
+		p.AddComponent<CarAudio>().highAccelClip = Build.Clip(name + "Engine");
+		var switcher = p.AddComponent<ColorSwitcher>();
+		switcher.colors = colors;
+		switcher.bodyRenderers = new Renderer[] { bodyRenderer };
+		return p;
+	}
+
+	// A vehicle: a tagged car shell with mudguards or suspension, lights and splatters; the police car
+	// and the ambulance have sirens, the motorcycle a rider.
+	static GameObject Vehicle(string name)
+	{
+		bool bike = name == "Motorcycle";
+		var wheels = new Wheel[4];
+		var size = bike ? new Vector3(0.5f, 0.8f, 2) : new Vector3(2, 1.2f, 4);
+		var p = Car(name, size, 0.8f, bike ? 0 : 0.9f, bike ? 0.35f : 0.2f, bike ? 300 : 1200, new[] { Color.white, Color.red, Color.blue, Color.yellow }, wheels);
+		p.tag = "Player";
+		p.GetComponent<BoxCollider>().center = new Vector3(0, 0.9f, 0);
+		for (int i = 0; i < 4; i++)
+		{
+			var local = wheels[i].transform.localPosition;
 			if (i < 2)
-				Build.Add<Mudguard>(Build.Obj(names[i] + "Mudguard", p.transform, new Vector3(x, 0.9f, z))).wheel = wheels[i];
+				Build.Add<Mudguard>(Build.Obj(WheelNames[i] + "Mudguard", p.transform, new Vector3(local.x, 0.9f, local.z))).wheel = wheels[i];
 			else
-				Build.Add<Suspension>(Build.Obj(names[i] + "Suspension", p.transform, new Vector3(x, 0.6f, z))).wheel = wheels[i];
+				Build.Add<Suspension>(Build.Obj(WheelNames[i] + "Suspension", p.transform, new Vector3(local.x, 0.6f, local.z))).wheel = wheels[i];
 		}
 		Build.Obj("TurboParticlesLocation", p.transform, new Vector3(0, 0.6f, -2.1f));
 		var lights = Build.Obj("Headlights", p.transform, new Vector3(0, 0.8f, 2));
 		lights.AddComponent<Light>().enabled = false;
 
-		var body = p.AddComponent<Rigidbody>();
-		body.mass = bike ? 300 : 1200;
-		var box = p.AddComponent<BoxCollider>();
-		box.center = new Vector3(0, 0.9f, 0);
-		box.size = bike ? new Vector3(0.5f, 0.8f, 2) : new Vector3(2, 1.2f, 4);
-		var car = p.AddComponent<CarController>();
+		var car = p.GetComponent<CarController>();
 		int k = System.Array.IndexOf(Vehicles, name);
 		Build.Field(car, "maxSpeed", 22f + 4 * k);
 		Build.Field(car, "maxTorque", 45f - 5 * k);
 		Build.Field(car, "maxSteerAngle", bike ? 35f : 25f);
 		Build.Field(car, "hornClip", Build.Clip(name + "Horn"));
-		var audio = p.AddComponent<CarAudio>();
-		audio.highAccelClip = Build.Clip(name + "Engine");
-		var colors = p.AddComponent<ColorSwitcher>();
-		colors.colors = new[] { Color.white, Color.red, Color.blue, Color.yellow };
-		colors.bodyRenderers = new Renderer[] { bodyRenderer };
 		p.AddComponent<CarWheelSplatters>();
 
 		if (name == "PoliceCar" || name == "AmbulanceV2")
