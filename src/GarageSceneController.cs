@@ -254,12 +254,6 @@ public class GarageSceneController : MonoBehaviour {
 			
             if (!isWaitingAtParentGate && !hasAttemptedPurchase) {
                 hasAttemptedPurchase = true;
-				// The vehicle is saved first so the selection is kept whatever the purchase result
-				// is.
-				PrefabSelection.Save(
-					prefabResourcePath, 
-					vehicleArray[selectedVehicle].name);
-
                 iapInterface.DoPurchase();
                 purchaseResultOverlay.SetActive(true);
                 purchaseResultOverlay.GetComponent<Fade>().ResetAndStart();

@@ -16,7 +16,7 @@ public class RagdollPartScript : MonoBehaviour
 	
 	void OnCollisionEnter(Collision collision)
 	{
-        if (transform.root != collision.transform.root) //ignore self forces
+        if (transform.root != collision.transform.root && OnCollisionEvent != null) //ignore self forces
 		    OnCollisionEvent(this.gameObject, collision);
 	}
 }

@@ -3,20 +3,6 @@ using Xunit;
 
 public class FlowTests
 {
-	// The example's full-version id: IapInterface initialises billing once per process.
-	const string FullVersionId = "com.example.drivinggame.fullversion";
-
-	static IapInterface Iap()
-	{
-		Unibiller.RegisterItem(new PurchasableItem(FullVersionId, "Full Version", "All vehicles", "$2.99"));
-		var go = new GameObject("IapInterface");
-		go.SetActive(false);
-		var iap = go.AddComponent<IapInterface>();
-		iap.inAppPurchaseID = FullVersionId;
-		go.SetActive(true);
-		return iap;
-	}
-
 	[Fact]
 	public void CarLoaderLoadsTheSavedVehicleInItsSavedColour()
 	{
@@ -41,16 +27,19 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void RefusedPurchaseLeavesTheEditionFree()
+	public void RefusedPurchaseLeavesTheEditionFreeAndTheSelectionUnchanged()
 	{
-		GameWorld.Clear();
-		var iap = Iap();
-		PlayerLoop.Step();
-		iap.DoPurchase();
-		PlayerLoop.Run(0.5f);
+		var c = GameWorld.Load("GarageScene", System.IO.TextWriter.Null);
+		c.Execute("wait 4");
+		c.Execute("tap BackButton");
+		c.Execute("wait 4");
+		Assert.Equal("Fire Truck", GameWorld.Text("ItemNameText"));
+		c.Execute("hold BuyButton 1");
+		c.Execute("wait 1");
 
 		Assert.StartsWith("Unable to purchase", IapInterface.iapStatus);
 		Assert.True(FreeVsPaidManager.isFreeVersion);
+		Assert.NotEqual("FireTruck", PlayerPrefs.GetString("SelectedPrefab-RaceCars/"));
 	}
 
 	[Fact]

@@ -147,7 +147,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void MineThrowsWhatIsNotInvincibleAndInvincibilityLastsSixSeconds()
+	public void MineThrowsWhatIsNotInvincibleInvincibilityLastsSixSecondsAndSlowMotionThree()
 	{
 		GameWorld.Reset();
 		GameWorld.Open("MapScene", TextWriter.Null).Execute("wait 1");
@@ -173,6 +173,16 @@ public class RuleTests
 		Assert.True(shielded.isInvincible);
 		PlayerLoop.Run(0.4f);
 		Assert.False(shielded.isInvincible);
+
+		// The slow-motion clock halves the top speed for three seconds.
+		var car = CarLoader.playerGameObject.GetComponent<UnitySampleAssets.Vehicles.Car.CarController>();
+		car.DoResetVehicle(new Vector3(8, 0.1f, 18), Vector3.zero);
+		Input.SetKey(KeyCode.UpArrow, true);
+		PlayerLoop.Run(1.5f);
+		Assert.InRange(car.GetComponent<Rigidbody>().velocity.z, 10f, car.MaxSpeed / 2 + 0.1f);
+		PlayerLoop.Run(3f);
+		Input.SetKey(KeyCode.UpArrow, false);
+		Assert.True(car.GetComponent<Rigidbody>().velocity.z > car.MaxSpeed / 2 + 1, "speed " + car.GetComponent<Rigidbody>().velocity);
 	}
 
 	[Fact]

@@ -31,7 +31,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>
 		{
-			{ 0, "Default" }, { 2, "Ignore Raycast" }, { 8, "ProximityCollider" }, { 9, "SplatterTarget" },
+			{ 0, "Default" }, { 2, "Ignore Raycast" }, { 5, "UI" }, { 8, "ProximityCollider" }, { 9, "SplatterTarget" },
 		};
 
 		public int m_Mask;

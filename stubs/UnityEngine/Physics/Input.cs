@@ -73,8 +73,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		// The only named button the game reads; others are not pressed.
-		static KeyCode[] Buttons(string name) { return name == "Jump" ? new[] { KeyCode.Space } : new KeyCode[0]; }
+		// The named buttons the game reads; others are not pressed.
+		static KeyCode[] Buttons(string name) { return name == "Jump" ? new[] { KeyCode.Space } : name == "ResetObject" ? new[] { KeyCode.R } : new KeyCode[0]; }
 		public static bool GetButton(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKey(k)) return true; return false; }
 		public static bool GetButtonDown(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKeyDown(k)) return true; return false; }
 		public static bool GetButtonUp(string buttonName) { foreach (var k in Buttons(buttonName)) if (GetKeyUp(k)) return true; return false; }

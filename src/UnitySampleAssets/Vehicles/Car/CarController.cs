@@ -19,12 +19,13 @@ namespace UnitySampleAssets.Vehicles.Car
 		[SerializeField] float lateralGrip = 10f;
 		[SerializeField] float turboSpeedFactor = 1.5f;
 		[SerializeField] float turboDuration = 2f;
+		[SerializeField] float slowMotionDuration = 3f;
 		[SerializeField] float jumpSpeed = 8f;
 		[SerializeField] AudioClip hornClip;
 		public bool useAnalogAccelerateButton;
 		public string stickerFileName = string.Empty;
 
-		float steerInput, accelInput, turboEndTime, stuntEndTime, stuntYawRate, reverseTime;
+		float steerInput, accelInput, turboEndTime, slowMotionEndTime, stuntEndTime, stuntYawRate, reverseTime;
 		int holdFrame = -10, physicsStep, bodyContactStep = -10;
 		bool sirenSearched;
 		Wheel[] m_Wheels;
@@ -64,6 +65,7 @@ namespace UnitySampleAssets.Vehicles.Car
 		public bool isBodyOnGround { get { return physicsStep - bodyContactStep <= 1; } }
 		public bool holdAtStop { get { return Time.frameCount <= holdFrame + 1; } }
 		public bool isTurboing { get { return Time.time < turboEndTime; } }
+		public bool isInSlowMotion { get { return Time.time < slowMotionEndTime; } }
 		public new bool isDoingStunt { get { return base.isDoingStunt; } }
 
 		public SirenContainer sirenContainer
@@ -141,7 +143,7 @@ namespace UnitySampleAssets.Vehicles.Car
 			Vector3 forward = transform.forward, up = transform.up;
 			float speed = Vector3.Dot(v, forward), rise = Vector3.Dot(v, up);
 			Vector3 side = v - forward * speed - up * rise;
-			float top = isTurboing ? maxSpeed * turboSpeedFactor : maxSpeed;
+			float top = (isTurboing ? maxSpeed * turboSpeedFactor : maxSpeed) * (isInSlowMotion ? 0.5f : 1f);
 			float accel = isTurboing ? 1f : accelInput;
 			float push = (isTurboing ? 2f * maxTorque : Mathf.Lerp(maxTorque, minTorque, Mathf.Abs(speed) / Mathf.Max(maxSpeed, 0.01f))) * accelPerTorque * dt;
 			// Braking to a stop holds the car there for reverseDelay before it backs up.
@@ -208,6 +210,12 @@ namespace UnitySampleAssets.Vehicles.Car
 		{
 			turboEndTime = Time.time + seconds;
 			speedInputState = SpeedInputState.Turbo;
+		}
+
+		// Half the top speed for slowMotionDuration.
+		public override void DoSlowMotion()
+		{
+			slowMotionEndTime = Time.time + slowMotionDuration;
 		}
 
 		public override void Brake()
@@ -301,7 +309,7 @@ namespace UnitySampleAssets.Vehicles.Car
 			{
 				rb.velocity = rb.angularVelocity = Vector3.zero;
 			}
-			steerInput = accelInput = turboEndTime = 0f;
+			steerInput = accelInput = turboEndTime = slowMotionEndTime = 0f;
 			isTurboItem = isTurboRamp = base.isDoingStunt = false;
 			speedInputState = SpeedInputState.None;
 			RiderMount rider = GetComponent<RiderMount>();
