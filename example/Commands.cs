@@ -10,6 +10,7 @@ public class Commands
 {
 	readonly TextWriter output;
 	readonly List<string> sounds = new List<string>();
+	bool stepped, releasePending;
 
 	public Commands(TextWriter output)
 	{
@@ -41,9 +42,10 @@ public class Commands
 				case "holdkey": Key(parts[1], Num(parts, 2)); break;
 				case "show": Show(); break;
 				case "where": Where(Arg(parts)); break;
+				case "send": Send(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), parts[parts.Length - 1]); break;
 				case "prefs": Prefs(); break;
 				case "quit": quit = true; break;
-				default: output.WriteLine("unknown command: " + parts[0] + " (wait S, tap NAME, hold NAME S, key KEY, holdkey KEY S, show, where NAME, prefs, quit)"); break;
+				default: output.WriteLine("unknown command: " + parts[0] + " (wait S, tap NAME, hold NAME S, key KEY, holdkey KEY S, show, where NAME, send NAME METHOD, prefs, quit)"); break;
 			}
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -62,7 +64,8 @@ public class Commands
 		return float.Parse(parts[i], CultureInfo.InvariantCulture);
 	}
 
-	// NAME, or NAME#k: the k-th active object of that name (1-based, in scene order), for clones sharing a name.
+	// NAME, or NAME#k: the k-th active object of that name (1-based, in scene order), for clones sharing a name;
+	// an inactive NAME last.
 	static GameObject Find(string name)
 	{
 		var go = GameObject.Find(name);
@@ -71,7 +74,8 @@ public class Commands
 		int hash = name.LastIndexOf('#'), k;
 		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out k) && k > 0)
 			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hash)).Skip(k - 1).FirstOrDefault();
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name)
+			?? Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name);
 	}
 
 	// The screen point of an object: a GUITexture's rect centre, else its bounds centre seen by its input camera.
@@ -96,12 +100,22 @@ public class Commands
 		return new Vector3(p.x, p.y, 0);
 	}
 
+	// The sounds of the first scene's load, played before any frame (which would clear them).
+	void TakeLoadSounds()
+	{
+		if (!stepped)
+			sounds.AddRange(AudioSource.clipsPlayedLastFrame);
+		stepped = true;
+	}
+
 	// Frames one at a time, keeping the sounds each frame played for the next show.
 	void Step()
 	{
 		if (Application.quitRequested)
 			return;
+		TakeLoadSounds();
 		PlayerLoop.Step();
+		releasePending = false;
 		sounds.AddRange(AudioSource.clipsPlayedLastFrame);
 	}
 
@@ -125,12 +139,19 @@ public class Commands
 			output.WriteLine("no camera sees " + name);
 			return;
 		}
+		if (releasePending)
+			Step();
 		Input.SetMousePosition(point.Value);
 		Input.SetMouseButton(0, true);
 		Step();
 		Run(seconds);
 		Input.SetMouseButton(0, false);
-		Step();
+		// A tap releases in the next frame; a hold in the next frame that runs, so that a show just after it
+		// still sees what holding shows.
+		if (seconds > 0)
+			releasePending = true;
+		else
+			Step();
 	}
 
 	void Key(string name, float seconds)
@@ -150,6 +171,7 @@ public class Commands
 
 	void Show()
 	{
+		TakeLoadSounds();
 		output.WriteLine("level: " + Application.loadedLevelName + (Camera.main != null ? ", camera: " + Camera.main.name : ""));
 		var guis = UnityEngine.Object.FindObjectsOfType<GUITexture>().Where(g => g.enabled && g.color.a > 0).Select(g => g.name);
 		output.WriteLine("buttons: " + string.Join(", ", guis));
@@ -174,7 +196,33 @@ public class Commands
 		}
 		var body = go.GetComponent<Rigidbody>();
 		output.WriteLine(name + ": position " + go.transform.position + " euler " + go.transform.eulerAngles + " active " + go.activeInHierarchy
-			+ (body != null ? " velocity " + body.velocity : ""));
+			+ (body != null ? " velocity " + body.velocity : "") + " scale " + go.transform.localScale + Colour(go));
+	}
+
+	// The colour the object shows: its GUITexture's, GUIText's or TextMesh's, else its renderer's material's.
+	static string Colour(GameObject go)
+	{
+		if (go.GetComponent<GUITexture>() != null)
+			return " colour " + go.GetComponent<GUITexture>().color;
+		if (go.GetComponent<GUIText>() != null)
+			return " colour " + go.GetComponent<GUIText>().color;
+		if (go.GetComponent<TextMesh>() != null)
+			return " colour " + go.GetComponent<TextMesh>().color;
+		var r = go.GetComponent<Renderer>();
+		return r != null && r.sharedMaterial != null ? " colour " + r.sharedMaterial.color : "";
+	}
+
+	// A UI control's event, as a Unity scene wires it: calls METHOD on NAME's components, then runs a frame.
+	void Send(string name, string method)
+	{
+		var go = Find(name);
+		if (go == null)
+		{
+			output.WriteLine("no object called " + name);
+			return;
+		}
+		go.SendMessage(method);
+		Step();
 	}
 
 	void Prefs()

@@ -16,6 +16,10 @@ public static partial class MapScenes
 		Build.Add<GradientBackground>(cam.gameObject);
 		uiCamera = Build.Cam("UICamera", new Vector3(UiX, 0, 0));
 		uiCamera.depth = 1;
+		// Orthographic, showing the plane z = 10 as the default perspective would, so that a tap unprojected at
+		// any depth (ButtonIn3D) lands on the button under it.
+		uiCamera.orthographic = true;
+		uiCamera.orthographicSize = 10 * Mathf.Tan(30 * Mathf.Deg2Rad);
 		uiCamera.clearFlags = CameraClearFlags.Depth;
 		var ui = uiCamera.transform;
 		Ground("Ground", 400);
@@ -93,7 +97,7 @@ public static partial class MapScenes
 	{
 		var go = Build.Obj(name, null, position);
 		go.transform.eulerAngles = new Vector3(0, yaw, 0);
-		Build.Obj(name + "Return", go.transform, new Vector3(0, 1, 8));
+		Build.Obj(name + "Return", go.transform, new Vector3(0, 1, 8)).transform.localRotation = Quaternion.identity;
 		Shape(name + "Arch", go.transform, new Vector3(0, 4.5f, 0), new Vector3(7, 1, 1));
 		var trigger = go.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;
@@ -254,7 +258,9 @@ public static partial class MapScenes
 		bob.oscillationAmount = new Vector3(0, 0, 10);
 		bob.oscillationRate = new Vector3(0, 0, 1);
 		Build.Add<Test>(balloon);
-		Build.Add<Wobble>(Shape("Flag", null, new Vector3(-6, 6, -12), new Vector3(2, 1.2f, 0.1f))).rotationMagnitude = new Vector3(0, 15, 5);
+		var flag = Build.Add<Wobble>(Shape("Flag", null, new Vector3(-6, 6, -12), new Vector3(2, 1.2f, 0.1f)));
+		flag.rotationMagnitude = new Vector3(0, 15, 5);
+		flag.rotationRate = new Vector3(0, 2, 3);
 		Build.Add<LerpAngle>(Shape("Windsock", null, new Vector3(-10, 5, 30), new Vector3(0.4f, 0.4f, 2))).eulerTarget = new Vector3(0, 45, 0);
 
 		var swarm = Build.Obj("BirdSwarm", null, new Vector3(30, 15, 60));
@@ -300,13 +306,14 @@ public static partial class MapScenes
 
 		var edgeText = Build.Text("AtMapEdgeText", "", ui, new Vector3(0, -1, 10));
 		Build.Hide(edgeText.gameObject);
-		var edges = new[] { new Vector3(0, 5, 160), new Vector3(0, 5, -160), new Vector3(160, 5, 0), new Vector3(-160, 5, 0) };
+		// The last 50 m of the 400 m ground on each side, corners included.
+		var edges = new[] { new Vector3(0, 5, 175), new Vector3(0, 5, -175), new Vector3(175, 5, 0), new Vector3(-175, 5, 0) };
 		for (int i = 0; i < edges.Length; i++)
 		{
 			var edge = Build.Obj("MapEdge" + (i + 1), null, edges[i]);
 			var box = edge.AddComponent<BoxCollider>();
 			box.isTrigger = true;
-			box.size = i < 2 ? new Vector3(340, 10, 20) : new Vector3(20, 10, 340);
+			box.size = i < 2 ? new Vector3(400, 10, 50) : new Vector3(50, 10, 400);
 			edge.AddComponent<MapEdgeCollider>().atMapEdgeText = edgeText;
 		}
 

@@ -187,7 +187,7 @@ public static class Prefabs
 	}
 
 	// Locks: the police car behind three stunt contests, the motorcycle behind a rating, the fire truck
-	// behind the purchase of the full version.
+	// behind the purchase of the full version; the ambulance needs nothing.
 	static LockedItemManager LockedItemsPrefab(GameObject[] cars)
 	{
 		var p = Build.Prefab("LockedItemManager");
@@ -197,6 +197,7 @@ public static class Prefabs
 			Locked(p, cars[3], "StuntCompleted", 3, "Police Car", false),
 			Locked(p, cars[2], "RatingCompleted", 1, "Motorcycle", false),
 			Locked(p, cars[1], "RaceCompleted", 0, "Fire Truck", true),
+			Locked(p, cars[0], "RaceCompleted", 0, "Ambulance", false),
 		};
 		Build.Asset("LockedItemManager", p);
 		return manager;

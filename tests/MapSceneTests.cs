@@ -139,6 +139,20 @@ public class MapSceneTests
 	}
 
 	[Fact]
+	public void CancelTimerButtonStopsAMarkerTimer()
+	{
+		Load("MapScene");
+		Cmd("wait 5");
+		Cmd("tap JailPortalMarker");
+		Cmd("wait 61");
+		Assert.True(GameObject.Find("TimerText") != null, "the marker's timer shows");
+		Cmd("tap CancelTimerButton");
+		Assert.True(GameObject.Find("TimerText") == null, "the timer is hidden");
+		Cmd("wait 62");
+		Assert.True(GameObject.Find("JailbreakMission") == null, "no mission started");
+	}
+
+	[Fact]
 	public void LevelSelectHudLoadsTheChosenContest()
 	{
 		Load("MapScene");

@@ -16,7 +16,8 @@ namespace UnityEngine
 		static readonly List<(string name, Action build)> levels = new List<(string, Action)>();
 		static (int index, AsyncOperation op)? pendingLoad;
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		// Host-facing setter: the platform the host runs the game as.
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get; private set; } = "";
 		public static int loadedLevel { get; private set; } = -1;

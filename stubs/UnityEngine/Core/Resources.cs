@@ -39,6 +39,17 @@ namespace UnityEngine
 			foreach (var (p, a) in registry) if (p == path && systemTypeInstance.IsInstanceOfType(a) && a) return a;
 			return null;
 		}
+		// The scene's objects of a type, inactive ones included (Unity's list also holds the loaded assets).
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (var go in GameObject.sceneObjects)
+			{
+				if (go is T t) found.Add(t);
+				foreach (var c in go.components) if (c is T tc && !c.destroyed) found.Add(tc);
+			}
+			return found.ToArray();
+		}
 		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
