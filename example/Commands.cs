@@ -37,12 +37,12 @@ public class Commands
 			{
 				case "wait": Run(Num(parts, 1)); break;
 				case "tap": Press(Arg(parts), 0); break;
-				case "hold": Press(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), Num(parts, parts.Length - 1)); break;
+				case "hold": Press(Leading(parts), Num(parts, parts.Length - 1)); break;
 				case "key": Key(parts[1], 0); break;
 				case "holdkey": Key(parts[1], Num(parts, 2)); break;
 				case "show": Show(); break;
 				case "where": Where(Arg(parts)); break;
-				case "send": Send(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)), parts[parts.Length - 1]); break;
+				case "send": Send(Leading(parts), parts[parts.Length - 1]); break;
 				case "prefs": Prefs(); break;
 				case "quit": quit = true; break;
 				default: output.WriteLine("unknown command: " + parts[0] + " (wait S, tap NAME, hold NAME S, key KEY, holdkey KEY S, show, where NAME, send NAME METHOD, prefs, quit)"); break;
@@ -57,6 +57,12 @@ public class Commands
 	static string Arg(string[] parts)
 	{
 		return string.Join(" ", parts.Skip(1));
+	}
+
+	// The words between the command and its last argument: a NAME that may hold spaces.
+	static string Leading(string[] parts)
+	{
+		return string.Join(" ", parts.Skip(1).Take(parts.Length - 2));
 	}
 
 	static float Num(string[] parts, int i)

@@ -65,12 +65,15 @@ namespace UnityEngine
 		public static Object FindObjectOfType(Type type) { var all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object[] FindObjectsOfType(Type type) { return FindSceneObjects(type, false); }
+
+		// The scene's objects of a type; inactive ones too when asked (Resources.FindObjectsOfTypeAll).
+		internal static Object[] FindSceneObjects(Type type, bool includeInactive)
 		{
 			var found = new List<Object>();
 			foreach (var go in GameObject.sceneObjects.ToArray())
 			{
-				if (!go.activeInHierarchy) continue;
+				if (!includeInactive && !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);
 				foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 			}

@@ -40,16 +40,7 @@ namespace UnityEngine
 			return null;
 		}
 		// The scene's objects of a type, inactive ones included (Unity's list also holds the loaded assets).
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			var found = new List<T>();
-			foreach (var go in GameObject.sceneObjects)
-			{
-				if (go is T t) found.Add(t);
-				foreach (var c in go.components) if (c is T tc && !c.destroyed) found.Add(tc);
-			}
-			return found.ToArray();
-		}
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Array.ConvertAll(Object.FindSceneObjects(typeof(T), true), o => (T)o); }
 		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
