@@ -63,7 +63,7 @@ public class Activate : MonoBehaviour {
 			// Zero or negative proximity turns the distance check off.
 			if (proximity > 0) {
 				// if player is far away then hide flash target
-				if (Mathf.Abs (Vector3.Distance (transform.position, gameObject.transform.position)) > proximity) {
+				if (Mathf.Abs (Vector3.Distance (transform.position, proximityTrigger.transform.position)) > proximity) {
 					// hide flash target
 					Color newColor = targetObject.GetComponent<Renderer> ().material.color;
 					newColor.a = 0;
@@ -74,7 +74,7 @@ public class Activate : MonoBehaviour {
 		}
 
 		// flash target by adjusting alpha of the color
-		float time = ((Time.time * 1000) + (offset * 1000)) % 2000;
+		float time = ((Time.time * 1000) - (offset * 1000)) % 2000;
 		if (time > 1000) {
 			if (targetObject.GetComponent<Renderer> ()) {
 				// reset material

@@ -139,6 +139,7 @@ public class AdSceneManager : MonoBehaviour
 		if( AmazonAdsInterface.ShowInterstitialAd() )
 		{
 			isInterstitialAdShowing = true;
+			interstitialShowStartTime = Time.realtimeSinceStartup;
 			return true;
 		}
 		

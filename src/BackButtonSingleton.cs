@@ -1,13 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Survives scene loads and keeps the previous level name so Escape can go back, or quit when on
-/// the title scene.
+/// Survives scene loads and keeps the earlier level names so Escape can go back step by step, or
+/// quit when on the title scene.
 /// </summary>
 public class BackButtonSingleton : MonoBehaviour {
 	private static string lastLevelName;
 	private static string currentLevelName;
 	private static string titleLevelName;
+	private static System.Collections.Generic.Stack<string> earlierLevelNames = new System.Collections.Generic.Stack<string>();
+	private static bool isGoingBack;
 	
 	private static BackButtonSingleton instance = null;
 	public static BackButtonSingleton Instance 
@@ -32,8 +34,13 @@ public class BackButtonSingleton : MonoBehaviour {
 	
 	void OnLevelWasLoaded(int level) {
 		// The name moves to lastLevelName before currentLevelName is overwritten, so back always
-		// targets the scene before the current one.
-		if (currentLevelName != string.Empty) {
+		// targets the scene before the current one; going back takes the one before that.
+		if (isGoingBack) {
+			isGoingBack = false;
+			lastLevelName = earlierLevelNames.Count > 0 ? earlierLevelNames.Pop() : null;
+		}
+		else if (currentLevelName != string.Empty) {
+			earlierLevelNames.Push(lastLevelName);
 			lastLevelName = currentLevelName;
 		}
 		currentLevelName = Application.loadedLevelName;
@@ -48,6 +55,7 @@ public class BackButtonSingleton : MonoBehaviour {
 			else {
 				// return back
 				LoadWithIndicator.Load (lastLevelName);
+				isGoingBack = true;
 			}
 		}
 	}

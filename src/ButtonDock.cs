@@ -256,9 +256,9 @@ public class ButtonDock : MonoBehaviour {
 	void UpdateRewind() {
 		scrollPosition += velocity * Time.deltaTime;
 		if (orientation == Orientation.Vertical) {
-			scrollPosition = Mathf.Clamp(scrollPosition, 0, dockedButtonArray.Length * buttonOffset - 1);
+			scrollPosition = Mathf.Clamp(scrollPosition, 0, Mathf.Max(0, dockedButtonArray.Length * buttonOffset - 1));
 		} else {
-			scrollPosition = Mathf.Clamp(scrollPosition, -(dockedButtonArray.Length * buttonOffset - 1), 0);
+			scrollPosition = Mathf.Clamp(scrollPosition, -Mathf.Max(0, dockedButtonArray.Length * buttonOffset - 1), 0);
 		}
 		
 		
@@ -277,8 +277,7 @@ public class ButtonDock : MonoBehaviour {
 				// On the first tracked frame the stored position becomes the touch position,
 				// giving a zero delta instead of a jump from -1.
 				if (lastTouchPosition.x == -1) {
-					lastTouchPosition = new Vector2(Input.GetTouch(lastDragTouchIndex).position.x - lastTouchPosition.x, 
-				                                Input.GetTouch(lastDragTouchIndex).position.y - lastTouchPosition.y);
+					lastTouchPosition = Input.GetTouch(lastDragTouchIndex).position;
 				}
 				Vector3 deltaTouchVector = new Vector3(Input.GetTouch(lastDragTouchIndex).position.x - lastTouchPosition.x, 
 				                                       Input.GetTouch(lastDragTouchIndex).position.y - lastTouchPosition.y,
@@ -380,10 +379,10 @@ public class ButtonDock : MonoBehaviour {
 
 		if (orientation == Orientation.Vertical) {
 			// Vertical range is 0 to length * offset - 1; if the buttons fit within one unit, the
-			// upper bound is below zero and Clamp gives 0.
-			scrollPosition = Mathf.Clamp(scrollPosition, 0, dockedButtonArray.Length * buttonOffset - 1);
+			// upper bound is held at zero and Clamp gives 0.
+			scrollPosition = Mathf.Clamp(scrollPosition, 0, Mathf.Max(0, dockedButtonArray.Length * buttonOffset - 1));
 		} else {
-			scrollPosition = Mathf.Clamp(scrollPosition, -(dockedButtonArray.Length * buttonOffset - 1), 0);
+			scrollPosition = Mathf.Clamp(scrollPosition, -Mathf.Max(0, dockedButtonArray.Length * buttonOffset - 1), 0);
 		}
 	}
 }

@@ -163,7 +163,7 @@ public class ButtonIn3D : MonoBehaviour {
 		
 		// This depth formula assumes the camera looks along +Z. For example, camera at z = -10 and
 		// object at z = 0 gives a depth of 10.
-		inputPoint.z = -transform.position.z - inputCamera.transform.position.z;
+		inputPoint.z = transform.position.z - inputCamera.transform.position.z;
 		inputPoint = inputCamera.ScreenToWorldPoint(inputPoint);
 		
 		//Restore the object's own depth
@@ -248,7 +248,7 @@ public class ButtonIn3D : MonoBehaviour {
 			if(IsScreenPointInColliderXY(GetComponent<Collider>(), Input.GetTouch(i).position, showDebug) && wasHeld == false) {
 				if (Input.GetTouch(i).phase == TouchPhase.Began || setOnlyOnDown == false) {
 					holdOffset = Input.GetTouch(i).position;
-					holdOffset.z = -transform.position.z - inputCamera.transform.position.z;
+					holdOffset.z = transform.position.z - inputCamera.transform.position.z;
 					holdOffset = inputCamera.ScreenToWorldPoint(holdOffset);
 					holdOffset = holdOffset - transform.position;
 					holdOffset.z = 0;
@@ -261,7 +261,7 @@ public class ButtonIn3D : MonoBehaviour {
 			// reordered, wasHeldIndex may point at a different finger.
 			if (i == wasHeldIndex && wasHeld) {
 				holdPosition = Input.GetTouch(i).position;
-				holdPosition.z = -transform.position.z - inputCamera.transform.position.z;
+				holdPosition.z = transform.position.z - inputCamera.transform.position.z;
 				holdPosition = inputCamera.ScreenToWorldPoint(holdPosition);
 				//Restore the object's own depth
 				holdPosition.z = transform.position.z;
@@ -280,7 +280,7 @@ public class ButtonIn3D : MonoBehaviour {
 					Debug.Log ("ButtonIn3D - WASCLICKED: " + name + " - setOnlyOnDown: " + setOnlyOnDown + " - MouseButtonDown: " + Input.GetMouseButtonDown(0));
 				}
 				holdOffset = Input.mousePosition;
-				holdOffset.z = -transform.position.z - inputCamera.transform.position.z;
+				holdOffset.z = transform.position.z - inputCamera.transform.position.z;
 				holdOffset = inputCamera.ScreenToWorldPoint(holdOffset);
 				holdOffset = holdOffset - transform.position;
 				holdOffset.z = 0;
@@ -295,7 +295,7 @@ public class ButtonIn3D : MonoBehaviour {
 			
 			if (wasHeld) {
 				holdPosition = Input.mousePosition;
-				holdPosition.z = -transform.position.z - inputCamera.transform.position.z;
+				holdPosition.z = transform.position.z - inputCamera.transform.position.z;
 				holdPosition = inputCamera.ScreenToWorldPoint(holdPosition);
 				//Restore the object's own depth
 				holdPosition.z = transform.position.z;

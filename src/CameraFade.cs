@@ -136,6 +136,7 @@ public class CameraFade : MonoBehaviour {
 		
 		//This is the end of recieving a blackout/color overlay
 		//We can now clear the overlay to allow the background camera to come back into play
+		instance.targetScreenOverlayColor = new Color(0,0,0,0);
 		SetScreenOverlayColor(new Color(0,0,0,0));
 		
 		if (instance.onFadeFinish != null) {
@@ -158,17 +159,18 @@ public class CameraFade : MonoBehaviour {
 		hasFinishedFade = false;
 		isClearing = false;
 
-		// A zero or negative duration sets the colour at once. No callback is stored, and the
-		// colour is not used as a target.
+		// A zero or negative duration sets the colour at once and holds it as a finished fade. No
+		// callback is stored.
 		if (fadeDuration <= 0)
 		{
+			instance.targetScreenOverlayColor = newScreenOverlayColor;
 			SetScreenOverlayColor(newScreenOverlayColor);
+			hasFinishedFade = true;
 		}
 		else
 		{
-			if (OnFadeFinish != null) {
-				instance.onFadeFinish = OnFadeFinish;
-			}
+			// A fade started without a callback replaces the one of an earlier fade.
+			instance.onFadeFinish = OnFadeFinish;
 
 			if (fadeDelay > 0) {
 				instance.fadeDelay = Time.realtimeSinceStartup + fadeDelay;

@@ -143,6 +143,7 @@ public class CarChaseMissionController : MissionController {
 		Vector3 opponentPosition = Camera.main.WorldToScreenPoint(CarLoader.opponentGameObject.transform.position + new Vector3(0, 3f, 0));
 		opponentBar.transform.position = mapController.uiCamera.ScreenToWorldPoint(opponentPosition);
 		opponentBar.gameObject.SetActive(true);
+		overviewBar.gameObject.SetActive(true);
 		
 		if (CarLoader.opponentGameObject.GetComponent<CarChaseHitDetector>().isRestingBetweenHits) {
 			// During the rest period the bars are hidden for 250 ms of every 500 ms, which makes
@@ -189,7 +190,7 @@ public class CarChaseMissionController : MissionController {
 			fade.enabled = true;
 		}
 		
-		AudioSource.PlayClipAtPoint(crashSound, Vector3.zero);
+		AudioSource.PlayClipAtPoint(crashSound, collisionPoint);
 		
 		// Counted last; UpdateMission compares this count to the capacity.
 		hitsOnOpponent++;

@@ -428,6 +428,11 @@ public class CarWashController : UnityEngine.MonoBehaviour {
 
     void EndSprayerStage()
     {
+        // The machinery plays on after every stage but the air stage.
+        if (state != CarWashState.Air) {
+            UnityEngine.AudioSource.PlayClipAtPoint(backgroundMachineryClip, UnityEngine.Vector3.zero);
+        }
+
         // Soap leads to Rollers, where the car keeps moving while stickers come off. Every other
         // stage leads to Moving.
         if(state == CarWashState.Soap)
@@ -437,9 +442,6 @@ public class CarWashController : UnityEngine.MonoBehaviour {
         else
         {
             state = CarWashState.Moving;
-        }
-        if (state != CarWashState.Air) {
-            UnityEngine.AudioSource.PlayClipAtPoint(backgroundMachineryClip, UnityEngine.Vector3.zero);
         }
 
         // Z position and Y rotation stay frozen so the car holds its line once released.

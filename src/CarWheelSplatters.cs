@@ -43,13 +43,13 @@ public class CarWheelSplatters : MonoBehaviour
 		splatterPosition.y -= (wheel.GetComponent<Collider>().transform.position.y - wheel.GetComponent<Collider>().bounds.min.y)/ 2;
 		// Front wheels get their emitter pushed forward, rear wheels backward, so the particles
 		// clear the tyre.
-		if (splatterPosition.z - transform.position.z > 0) // front or back?
+		if (Vector3.Dot(splatterPosition - transform.position, transform.forward) > 0) // front or back?
 		{
-			splatterPosition.z += splatterOffset;
+			splatterPosition += transform.forward * splatterOffset;
 		}
 		else
 		{
-			splatterPosition.z -= splatterOffset;
+			splatterPosition -= transform.forward * splatterOffset;
 		}
 		nuSplatterEmitter.transform.position = splatterPosition;
 		// Parented to the collider's transform, which Update reads as wheel.transform; these must

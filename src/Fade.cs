@@ -16,6 +16,7 @@ public class Fade : MonoBehaviour
     public bool destroyOnFadeComplete = false;
     public Shader fadeShader;
     private Shader originalShader;
+    private System.Collections.Generic.Dictionary<Transform, Shader> originalShaders = new System.Collections.Generic.Dictionary<Transform, Shader>();
 
     /// <summary>
     /// -1 means the start time has not been recorded yet; Update fills it in on the first frame.
@@ -41,17 +42,19 @@ public class Fade : MonoBehaviour
         // change shader
         if (fadeShader && target.GetComponent<Renderer>())
         {
-            // Only a plain StartColor restores the original shader; any other color switches to
-            // fadeShader.
+            // Only a plain StartColor restores each object's own original shader; any other color
+            // switches to fadeShader.
             if (targetColor == StartColor)
             {
-                if (originalShader)
+                if (originalShaders.ContainsKey(target))
                 {
-                    target.GetComponent<Renderer>().material.shader = originalShader;
+                    target.GetComponent<Renderer>().material.shader = originalShaders[target];
                 }
             }
             else
             {
+                if (!originalShaders.ContainsKey(target))
+                    originalShaders[target] = target.GetComponent<Renderer>().material.shader;
                 target.GetComponent<Renderer>().material.shader = fadeShader;
             }
         }
@@ -93,8 +96,8 @@ public class Fade : MonoBehaviour
             }
         }
 
-        // Children are recolored even when fadeChildren is false, since that field is never read.
-        for (int i = 0; i < target.childCount; ++i)
+        // Children are recolored only when fadeChildren is set.
+        for (int i = 0; fadeChildren && i < target.childCount; ++i)
         {
             SetColorRecursive(target.GetChild(i), targetColor);
         }

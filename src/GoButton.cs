@@ -5,10 +5,10 @@ public class GoButton : MonoBehaviour {
 	public string nextSceneName = "MapScene";
 	
 	void Update () {
-		// control - go to map scene
+		// control - go to the next scene
 		if (GetComponent<Button2D>().IsTapped () || 
 			Input.GetKeyDown(KeyCode.JoystickButton0)) {
-			SceneTransitionManager.StartFadeToNextScreen("MapScene", false);
+			SceneTransitionManager.StartFadeToNextScreen(nextSceneName, false);
 		}
 	}
 }

@@ -48,7 +48,7 @@ public class GuiLinearIndicator : MonoBehaviour
 		// quarter.
 		if (direction == IndicatorDirection.LeftToRight)
 		{
-			GUI.BeginGroup(new Rect(scaledOffsetX  - (1.0f - percentageToDraw) * renderWidth, 
+			GUI.BeginGroup(new Rect(scaledOffsetX, 
 				scaledOffsetY,
 				percentageToDraw * renderWidth,
 				renderHeight));
@@ -75,11 +75,11 @@ public class GuiLinearIndicator : MonoBehaviour
 				renderHeight));	
 		}
 		
-		GUI.contentColor = new Color(1f, 0f, 0f, 1f);
+		GUI.color = color;
 		
 		if (direction == IndicatorDirection.LeftToRight)
 		{
-			GUI.DrawTexture(new Rect((1.0f - percentageToDraw) * renderWidth, 0, renderWidth, renderHeight), indicatorTexture);	
+			GUI.DrawTexture(new Rect(0, 0, renderWidth, renderHeight), indicatorTexture);	
 		}
 		else if (direction == IndicatorDirection.RightToLeft)
 		{

@@ -134,6 +134,7 @@ public class HospitalMissionPortal : MonoBehaviour
 				missionOverlay.GetComponent<MoveTo>().MoveIn(-1.0f);
 				
 				gameObject.SetActive(false);
+				Destroy(patientInstance);
 				
 				MainMapController.SetCameraFollowVehicle();
 				mapController.ShowButtons();
@@ -182,8 +183,15 @@ public class HospitalMissionPortal : MonoBehaviour
 			
 			if(remainingTime == 0)
 			{
-				// fail mission - arrived at hospital too late...
-				TransitionToPickupScene();
+				// fail mission - the patient was not reached in time: back to the last portal, as a
+				// cancelled mission does
+				timeBar.gameObject.SetActive(false);
+				timerText.gameObject.SetActive(false);
+				gameObject.SetActive(false);
+				Destroy(patientInstance);
+				mapController.TurnOffMissionTimer(false, false);
+				MainMapController.TurnOnPortals();
+				mapController.SetPlayerPositionFromLastPortalUsed();
 			}
 		}
 	}

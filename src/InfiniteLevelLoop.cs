@@ -111,11 +111,13 @@ public class InfiniteLevelLoop : MonoBehaviour {
     }
 
     /// <summary>
-    /// Bodies with a Rigidbody are moved through the physics engine; others are placed directly.
+    /// Every object is placed directly; bodies with a Rigidbody also get the move through the physics
+    /// engine.
     /// </summary>
     static void SafeMoveObject(GameObject gameObject, Vector3 offset) {
         if (gameObject.GetComponent<Rigidbody>()) {
             gameObject.GetComponent<Rigidbody>().MovePosition(gameObject.transform.position + offset);
+            gameObject.transform.position += offset;
         }
         else {
             gameObject.transform.position += offset;

@@ -15,9 +15,9 @@ public class LerpAngle : MonoBehaviour {
 
         // LerpAngle takes the shorter way round, so from 350 toward 10 it returns 352 (a tenth of
         // the 20-degree gap) instead of turning back through 180.
-        target.x = Mathf.LerpAngle(transform.eulerAngles.x, eulerTarget.x, 0.1F);
-        target.y = Mathf.LerpAngle(transform.eulerAngles.y, eulerTarget.y, 0.1F);
-        target.z = Mathf.LerpAngle(transform.eulerAngles.z, eulerTarget.z, 0.1F);
+        target.x = Mathf.LerpAngle(transform.eulerAngles.x, eulerTarget.x, lerpRate);
+        target.y = Mathf.LerpAngle(transform.eulerAngles.y, eulerTarget.y, lerpRate);
+        target.z = Mathf.LerpAngle(transform.eulerAngles.z, eulerTarget.z, lerpRate);
 
         transform.eulerAngles = target;
 	}

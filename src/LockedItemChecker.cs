@@ -81,6 +81,7 @@ public class LockedItemChecker : MonoBehaviour {
 			}
 		}	else {
 			isLocked = false;
+			needsRatingToUnlock = false;
 		}		
 	}
 	

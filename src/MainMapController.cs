@@ -374,9 +374,9 @@ public class MainMapController : MonoBehaviour
 		float dirToTargetAngle = Mathf.Atan2(directionToTarget.x, directionToTarget.z) * Mathf.Rad2Deg;
 		float camForwardAngle = Mathf.Atan2(cameraForward.x, cameraForward.z) * Mathf.Rad2Deg;
 		
-		// Horizontal angle from camera forward to target, in degrees; beyond ±90 the target is
-		// behind and the marker is pinned to the right or left edge at mid height.
-		float totalAngle = dirToTargetAngle - camForwardAngle;
+		// Horizontal angle from camera forward to target, in degrees from -180 to 180; beyond ±90
+		// the target is behind and the marker is pinned to the right or left edge at mid height.
+		float totalAngle = Mathf.DeltaAngle(camForwardAngle, dirToTargetAngle);
 		
 		int offset = (int)targetGuiTexture.pixelInset.width/2;
 		bool offscreen = false;
@@ -531,11 +531,12 @@ public class MainMapController : MonoBehaviour
 			ShowHUD();
 		}
 
-		// During a stunt the look offset is zeroed each frame and the saved value is put back on
-		// the first frame after.
+		// During a stunt the look offset is zeroed each frame; the value saved on its first frame is
+		// put back on the first frame after.
 		if(carController.isDoingStunt)
 		{
-			originalCameraOffset = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
+			if(!wasDoingStunt)
+				originalCameraOffset = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
 			Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset = Vector3.zero;
 			wasDoingStunt = true;
 		}
@@ -759,9 +760,9 @@ public class MainMapController : MonoBehaviour
 	}
 	public void ShowHUD()
 	{
-		// The tilt indicator is shown only on the first ShowHUD of the app's run, since the flag
-		// is static.
-		if(!hasShownTiltIndicator)
+		// The tilt indicator is shown only on the first ShowHUD of the app's run after the startup
+		// overview, since the flag is static.
+		if(!hasShownTiltIndicator && hasOverviewCameraFinished)
 		{
 			hasShownTiltIndicator = true;
 			tiltIndicator.SetActive(true);
@@ -888,8 +889,7 @@ public class MainMapController : MonoBehaviour
 
 	IEnumerator EndMissionThread()
 	{
-		// A second call while the first waits falls through and clears the flag, so the guard only
-		// holds between calls.
+		// A second call while the first waits does nothing; the flag clears once the fade starts.
 		if(!isEndMissionThreadRunning)
 		{
 			isEndMissionThreadRunning = true;
@@ -897,7 +897,7 @@ public class MainMapController : MonoBehaviour
 			yield return new WaitForSeconds(3);
 
 			SceneTransitionManager.StartFadeToNextScreen("WinScene");
+			isEndMissionThreadRunning = false;
 		}
-		isEndMissionThreadRunning = false;
 	}
 }

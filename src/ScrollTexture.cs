@@ -27,7 +27,7 @@ public class ScrollTexture : MonoBehaviour
             currentOffset.x %= 1f;
             currentOffset.y %= 1f;
             GetComponent<Renderer>().material.SetTextureOffset("_MainTex", currentOffset);
-            totalUpdateDelta -= updateInterval;
+            totalUpdateDelta = 0;
         }
     }
 }

@@ -31,7 +31,9 @@ public class ScrollingText : MonoBehaviour
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3((float)Screen.width / virtualWidth, (float)Screen.height / virtualHeight, 1f));
         GUIStyle gUIStyle = new GUIStyle();
         gUIStyle.font = creditsFont;
-        startingOffset += Time.deltaTime * speed;
+        // OnGUI runs for several events a frame; the offset moves on the repaint alone.
+        if (Event.current.type == EventType.Repaint)
+            startingOffset += Time.deltaTime * speed;
         // Wraps once every block plus two gaps has passed, e.g. 3 entries with 800 spacing reset
         // at 4000.
         if (startingOffset > (float)((textArray.Length + 2) * spaceBetweenTextBlocks))

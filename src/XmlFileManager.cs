@@ -36,7 +36,7 @@ public class XmlFileManager : MonoBehaviour {
 	
 	static public int GetNodeCount(XDocument xmldoc, string prefix, string nodeName) {
 		
-		IEnumerable<XElement> descendants = xmldoc.Descendants();
+		IEnumerable<XElement> descendants = xmldoc.Descendants(prefix + nodeName);
 		
 		return descendants.Count();
 	}

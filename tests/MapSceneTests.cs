@@ -63,6 +63,7 @@ public class MapSceneTests
 	{
 		Load("MapScene");
 		Cmd("wait 4");
+		Assert.True(GameObject.Find("TiltIndicator") != null, "the tilt indicator shows after the overview");
 		var car = CarLoader.playerCarComponent;
 		Teleport(new Vector3(-20, 1, -60), 90);
 		Cmd("hold AccelerateButton 1.5");
@@ -88,9 +89,11 @@ public class MapSceneTests
 		Cmd("tap JumpButton");
 		Assert.True(Car.transform.position.y > y + 0.1f || Car.GetComponent<Rigidbody>().velocity.y > 1, "jump lifted the car");
 		Cmd("wait 4.2");
+		var look = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
 		Cmd("tap StuntButton");
 		Assert.True(car.isDoingStunt);
 		Cmd("wait 4");
+		Assert.Equal(look, Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset);
 		Teleport(new Vector3(50, 1, -60), 0);
 		Cmd("tap ResetButton");
 		Assert.True(Vector3.Distance(Car.transform.position, new Vector3(50, 1, -60)) > 5, "reset put the car back");
@@ -226,6 +229,24 @@ public class MapSceneTests
 		Teleport(GameObject.Find("HospitalPortal").transform.position, 315);
 		AssertTransition("CheckinScene");
 		Assert.Equal(1f, PlayerPrefs.GetFloat("HospitalMissionCompleted"));
+	}
+
+	[Fact]
+	public void HospitalMissionOutOfTimeGoesBackToTheMap()
+	{
+		Load("MapScene");
+		Cmd("wait 4");
+		Teleport(GameObject.Find("HospitalPortal").transform.position, 315);
+		Cmd("wait 1.5");
+		Cmd("tap ContinueButton");
+		Cmd("wait 2.2");
+		Cmd("tap OverviewContinueButton");
+		var mission = GameObject.Find("HospitalMission");
+		Assert.True(RunUntil(() => !mission.activeSelf, 62), "the timer ended the mission");
+		Cmd("wait 4");
+		Assert.Equal("MapScene", Application.loadedLevelName);
+		Assert.Equal(0, PlayerPrefs.GetInt("IsMissionReturning"));
+		Assert.True(GameObject.Find("JailPortal") != null, "the portals are back");
 	}
 
 	[Fact]

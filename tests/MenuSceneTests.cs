@@ -75,6 +75,35 @@ public class MenuSceneTests
 	}
 
 	[Fact]
+	public void EscapeStepsBackThroughTheVisitedScenesToTheTitle()
+	{
+		var c = GameWorld.Load("TitleScene", output);
+		c.Execute("wait 0.5");
+		c.Execute("tap GoButton");
+		c.Execute("wait 3");
+		c.Execute("tap NoButton");
+		c.Execute("wait 3");
+		Assert.Equal("MapScene", Application.loadedLevelName);
+		c.Execute("key Escape");
+		c.Execute("wait 1");
+		Assert.Equal("AdScene", Application.loadedLevelName);
+		c.Execute("key Escape");
+		c.Execute("wait 1");
+		Assert.Equal("TitleScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ADockShorterThanTheScreenStaysStill()
+	{
+		var c = GameWorld.Load("TitleScene", output);
+		c.Execute("wait 1");
+		var button = UnityEngine.Object.FindObjectOfType<ButtonDock>().GetButton(0).transform;
+		Vector3 first = button.position;
+		PlayerLoop.Step();
+		Assert.Equal(first, button.position);
+	}
+
+	[Fact]
 	public void SpentLivesInALockedEditionShowTheOverlayInsteadOfGo()
 	{
 		GameWorld.Reset();

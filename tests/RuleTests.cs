@@ -241,6 +241,37 @@ public class RuleTests
 		PlayerLoop.Run(1.5f);
 		Assert.Equal(2, done);
 		Assert.Equal(0, cam.cullingMask);
+		CameraFade.StartAlphaFade(Color.black, true, 0.5f);
+		PlayerLoop.Run(1);
+		Assert.Equal(2, done);
+		CameraFade.StartAlphaFade(Color.red, false, 0);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(Color.red, fade.currentScreenOverlayColor);
+	}
+
+	[Fact]
+	public void ScrollTextureMovesAtItsSpeed()
+	{
+		GameWorld.Clear();
+		var river = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		river.AddComponent<ScrollTexture>().scrollSpeed = new Vector2(0.1f, 0);
+		PlayerLoop.Run(3);
+		Assert.InRange(river.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x, 0.29f, 0.3f);
+	}
+
+	[Fact]
+	public void TargetMarkerBehindTheCameraPinsToTheSideItLiesOn()
+	{
+		GameWorld.Clear();
+		var cam = Build.MainCamera(Vector3.zero);
+		cam.transform.eulerAngles = new Vector3(0, 170, 0);
+		var marker = Build.Gui("Marker", 0.5f, 0.5f);
+		var map = new GameObject("Map");
+		map.SetActive(false);
+		var controller = map.AddComponent<MainMapController>();
+		for (int i = 0; i < 40; i++)
+			controller.DrawTargetMaker(cam, marker, new Vector3(-10, 0, 2));
+		Assert.InRange(marker.transform.position.x, 0.99f, 1f);
 	}
 
 	[Fact]

@@ -46,6 +46,15 @@ public class UtilityTests
 	}
 
 	[Fact]
+	public void GetNodeCountCountsOnlyTheNamedNodes()
+	{
+		var doc = XDocument.Parse("<tips><tip>Brake early</tip><note>x</note><tip>Honk</tip></tips>");
+		int count = XmlFileManager.GetNodeCount(doc, "", "tip");
+		Assert.Equal(2, count);
+		Assert.StartsWith("Honk", XmlFileManager.GetNodeAsString(doc, "", "tip", count - 1));
+	}
+
+	[Fact]
 	public void XmlWrapTextEndsEveryLineWithSpaceAndNewLine()
 	{
 		string nl = System.Environment.NewLine;

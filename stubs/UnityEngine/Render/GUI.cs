@@ -1,10 +1,19 @@
-// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI (GUI, GUIStyle, GUIContent, GUISkin). Plain: draws nothing, records the texts drawn each frame and answers buttons from the mouse.
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI (GUI, GUIStyle, GUIContent, GUISkin, Event). Plain: draws nothing, records the texts drawn each frame and answers buttons from the mouse.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill }
+
+	public enum EventType { Repaint }
+
+	// The frame loop sends OnGUI once a frame, as the repaint.
+	public class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type => EventType.Repaint;
+	}
 
 	[Serializable]
 	public class GUIContent
