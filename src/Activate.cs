@@ -80,7 +80,7 @@ public class Activate : MonoBehaviour {
 				// reset material
 				Color newColor = targetObject.GetComponent<Renderer> ().material.color;
 				// Alpha falls linearly from 1 at 1000 ms to 0 at 2000 ms; at 1700 it is 0.3.
-				if (softFade) newColor.a = (float)(2000 - time) / (float)1000;
+				if (softFade) newColor.a = (2000 - time) / 1000f;
 				else newColor.a = 0;
 				targetObject.GetComponent<Renderer> ().material.color = newColor;
 			}
@@ -90,7 +90,7 @@ public class Activate : MonoBehaviour {
 				Color newColor = targetObject.GetComponent<Renderer> ().material.color;
 				// Alpha rises from 0 at 0 ms to 1 at 1000 ms, so the cycle is a triangle wave with
 				// no jump at the wrap.
-				if (softFade) newColor.a = (float)(time) / (float)1000;
+				if (softFade) newColor.a = time / 1000f;
 				else newColor.a = 1;
 				targetObject.GetComponent<Renderer> ().material.color = newColor;
 			}

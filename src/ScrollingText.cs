@@ -4,8 +4,8 @@ public class ScrollingText : MonoBehaviour
 {
     public enum ScrollMode
     {
-        Horizontal = 0x0,
-        Vertical = 0x1
+        Horizontal = 0,
+        Vertical = 1
     }
 
     public ScrollMode scrollMode;
@@ -29,14 +29,14 @@ public class ScrollingText : MonoBehaviour
         virtualHeight = (float)Screen.height / (float)Screen.width * virtualWidth;
         // Both axes scale by Screen.width / 1280, so the text keeps its proportions.
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3((float)Screen.width / virtualWidth, (float)Screen.height / virtualHeight, 1f));
-        GUIStyle gUIStyle = new GUIStyle();
-        gUIStyle.font = creditsFont;
+        GUIStyle creditsStyle = new GUIStyle();
+        creditsStyle.font = creditsFont;
         // OnGUI runs for several events a frame; the offset moves on the repaint alone.
         if (Event.current.type == EventType.Repaint)
             startingOffset += Time.deltaTime * speed;
         // Wraps once every block plus two gaps has passed, e.g. 3 entries with 800 spacing reset
         // at 4000.
-        if (startingOffset > (float)((textArray.Length + 2) * spaceBetweenTextBlocks))
+        if (startingOffset > (textArray.Length + 2) * spaceBetweenTextBlocks)
         {
             startingOffset = 0f;
         }
@@ -44,39 +44,39 @@ public class ScrollingText : MonoBehaviour
         {
             // This is the skin's shared Label style, so the alignment also applies to other Label
             // drawing.
-            GUIStyle gUIStyle2 = GUI.skin.GetStyle("Label");
-            gUIStyle2.alignment = TextAnchor.MiddleCenter;
-            GUIContent gUIContent = new GUIContent(textArray[textArray.Length - i - 1]);
-            Vector2 vector = GUI.skin.label.CalcSize(gUIContent);
+            GUIStyle labelStyle = GUI.skin.GetStyle("Label");
+            labelStyle.alignment = TextAnchor.MiddleCenter;
+            GUIContent textContent = new GUIContent(textArray[textArray.Length - i - 1]);
+            Vector2 textSize = GUI.skin.label.CalcSize(textContent);
             // Distance travelled from the far edge; negative means not yet visible. With 3
             // entries, spacing 800 and offset 1000, the first entry is at 200 and the last at
             // -1400, so textArray[0] leads.
-            float num = (float)(textArray.Length * -spaceBetweenTextBlocks) + ((float)(i * spaceBetweenTextBlocks) + startingOffset);
+            float scrollDistance = textArray.Length * -spaceBetweenTextBlocks + (i * spaceBetweenTextBlocks + startingOffset);
             GUI.skin.font = creditsFont;
             float a = 1f;
             // A zero start turns fading off.
             if (fadeOutLocationStart != 0f)
             {
-                float num2;
+                float screenLength;
                 if (scrollMode == ScrollMode.Horizontal)
                 {
-                    num2 = virtualWidth;
+                    screenLength = virtualWidth;
                 }
                 else
                 {
-                    num2 = virtualHeight;
+                    screenLength = virtualHeight;
                 }
                 // Fraction of the screen travelled. Alpha falls linearly between start and end,
                 // e.g. start 0.5, end 0.75 at 0.625 gives 0.5.
-                float num3 = num / num2;
-                if (num3 >= fadeOutLocationEnd)
+                float screenFraction = scrollDistance / screenLength;
+                if (screenFraction >= fadeOutLocationEnd)
                 {
                     a = 0f;
                 }
-                else if (num3 > fadeOutLocationStart)
+                else if (screenFraction > fadeOutLocationStart)
                 {
-                    float num4 = fadeOutLocationEnd - fadeOutLocationStart;
-                    a = 1f - (num3 - fadeOutLocationStart) / num4;
+                    float fadeRange = fadeOutLocationEnd - fadeOutLocationStart;
+                    a = 1f - (screenFraction - fadeOutLocationStart) / fadeRange;
                 }
             }
             float g = 1f;
@@ -85,7 +85,7 @@ public class ScrollingText : MonoBehaviour
             {
                 // Green repeats every 256 virtual units. Blue is zero, so the colour moves between
                 // red and yellow.
-                g = Mathf.Sin(10f * (num / virtualWidth) * 180f * ((float)Mathf.PI / 180f));
+                g = Mathf.Sin(10f * (scrollDistance / virtualWidth) * 180f * (Mathf.PI / 180f));
                 b = 0f;
             }
             GUI.color = new Color(1f, g, b, a);
@@ -93,7 +93,7 @@ public class ScrollingText : MonoBehaviour
             {
                 // X counts back from the right edge, so the text moves leftward. location is a
                 // fraction of the height.
-                Rect rect = new Rect(virtualWidth - num - vector.x / 2f, virtualHeight * location - vector.y / 2f, vector.x, vector.y);
+                Rect rect = new Rect(virtualWidth - scrollDistance - textSize.x / 2f, virtualHeight * location - textSize.y / 2f, textSize.x, textSize.y);
                 if (shadow)
                 {
                     Color color = GUI.color;
@@ -101,30 +101,30 @@ public class ScrollingText : MonoBehaviour
                     rect.y += 2f;
                     // The black shadow keeps the text's alpha so it fades with it.
                     GUI.color = new Color(0f, 0f, 0f, GUI.color.a);
-                    GUI.Label(rect, textArray[textArray.Length - i - 1], gUIStyle2);
+                    GUI.Label(rect, textArray[textArray.Length - i - 1], labelStyle);
                     // The main label is then drawn 2 units up-left of the base position, 4 units
                     // from its shadow.
                     rect.x -= 4f;
                     rect.y -= 4f;
                     GUI.color = color;
                 }
-                GUI.Label(rect, textArray[textArray.Length - i - 1], gUIStyle2);
+                GUI.Label(rect, textArray[textArray.Length - i - 1], labelStyle);
             }
             else
             {
-                Rect position = new Rect(virtualWidth * location - vector.x / 2f, virtualHeight - num - vector.y / 2f, vector.x, vector.y);
+                Rect position = new Rect(virtualWidth * location - textSize.x / 2f, virtualHeight - scrollDistance - textSize.y / 2f, textSize.x, textSize.y);
                 if (shadow)
                 {
-                    Color color2 = GUI.color;
+                    Color color = GUI.color;
                     position.x += 2f;
                     position.y += 2f;
                     GUI.color = new Color(0f, 0f, 0f, GUI.color.a);
-                    GUI.Label(position, textArray[textArray.Length - i - 1], gUIStyle2);
+                    GUI.Label(position, textArray[textArray.Length - i - 1], labelStyle);
                     position.x -= 4f;
                     position.y -= 4f;
-                    GUI.color = color2;
+                    GUI.color = color;
                 }
-                GUI.Label(position, textArray[textArray.Length - i - 1], gUIStyle2);
+                GUI.Label(position, textArray[textArray.Length - i - 1], labelStyle);
             }
         }
     }

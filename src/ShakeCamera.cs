@@ -13,11 +13,10 @@ public class ShakeCamera : MonoBehaviour
         float currentAmount = 0.3f;
         // 14 steps 0.05 s apart take 0.7 s. Each pair moves one way and back, so the camera ends
         // where it started, and the amplitude halves after each pair: 0.3, 0.15, and so on.
-        for (int i = 0; (float)i < 14f; i++)
+        for (int i = 0; i < 14; i++)
         {
-            currentAmount = 0f - currentAmount;
-            Camera main = Camera.main;
-            main.transform.position += new Vector3(0f, currentAmount, 0f);
+            currentAmount = -currentAmount;
+            Camera.main.transform.position += new Vector3(0f, currentAmount, 0f);
             yield return new WaitForSeconds(0.05f);
             if (i % 2 == 1)
             {
