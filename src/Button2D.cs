@@ -30,7 +30,7 @@ public class Button2D : MonoBehaviour
 		{
 			// Insets are authored for a 600-pixel-high screen. On a 1200-high screen the factor is
 			// 2, so a 100x50 inset at (10,20) becomes 200x100 at (20,40).
-			float scaleFactor = (float)Screen.height*1f/(float)600;
+			float scaleFactor = (float)Screen.height*1f/600f;
 			Rect inset = GetComponent<GUITexture>().pixelInset;
 			inset.width *= scaleFactor;
 			inset.height *= scaleFactor;
@@ -173,7 +173,7 @@ public class Button2D : MonoBehaviour
 	}
 	public bool IsHeld(bool showDebug = false)
 	{
-		if(!(bool)GetComponent<GUITexture>())
+		if(!GetComponent<GUITexture>())
 		{
 			return ClearFromDraggingButtons();
 		}
@@ -279,21 +279,21 @@ public class Button2D : MonoBehaviour
 				// and the button leaves the list below.
 				if(Input.touchCount > dragTouchIndex)
 				{
-					Vector3 originalPos = new Vector3(Input.GetTouch(dragTouchIndex).deltaPosition.x, Input.GetTouch(dragTouchIndex).deltaPosition.y, 0);
+					Vector3 dragDelta = new Vector3(Input.GetTouch(dragTouchIndex).deltaPosition.x, Input.GetTouch(dragTouchIndex).deltaPosition.y, 0);
 					// Pixel deltas are divided by the screen size to get viewport units for the
 					// transform. A 50-pixel move on a 1000-wide screen shifts x by 0.05.
-					originalPos.x /= Screen.width;
-					originalPos.y /= Screen.height;
-					transform.position += originalPos;
+					dragDelta.x /= Screen.width;
+					dragDelta.y /= Screen.height;
+					transform.position += dragDelta;
 					beingDragged = true;
 				}
 			}
 			else if(Input.GetMouseButton(0))
 			{
-				Vector3 originalPos = Input.mousePosition - lastMousePosition;
-				originalPos.x /= Screen.width;
-				originalPos.y /= Screen.height;
-				transform.position += originalPos;
+				Vector3 dragDelta = Input.mousePosition - lastMousePosition;
+				dragDelta.x /= Screen.width;
+				dragDelta.y /= Screen.height;
+				transform.position += dragDelta;
 				lastMousePosition = Input.mousePosition;
 				beingDragged = true;
 			}
@@ -313,10 +313,10 @@ public class Button2D : MonoBehaviour
 			{
 				if(!IntersectsDraggingButtons(Input.GetTouch(dragTouchIndex).position))
 				{
-					Vector3 originalPos = new Vector3(Input.GetTouch(dragTouchIndex).deltaPosition.x, Input.GetTouch(dragTouchIndex).deltaPosition.y, 0);
-					originalPos.x /= Screen.width;
-					originalPos.y /= Screen.height;
-					transform.position += originalPos;
+					Vector3 dragDelta = new Vector3(Input.GetTouch(dragTouchIndex).deltaPosition.x, Input.GetTouch(dragTouchIndex).deltaPosition.y, 0);
+					dragDelta.x /= Screen.width;
+					dragDelta.y /= Screen.height;
+					transform.position += dragDelta;
 					beingDragged = true;
 				}
 			}
@@ -328,10 +328,10 @@ public class Button2D : MonoBehaviour
 					// button does not jump by a stale mouse delta.
 					if(lastMousePosition.z != -1 && !IntersectsDraggingButtons(Input.mousePosition))
 					{
-						Vector3 originalPos = Input.mousePosition - lastMousePosition;
-						originalPos.x /= Screen.width;
-						originalPos.y /= Screen.height;
-						transform.position += originalPos;
+						Vector3 dragDelta = Input.mousePosition - lastMousePosition;
+						dragDelta.x /= Screen.width;
+						dragDelta.y /= Screen.height;
+						transform.position += dragDelta;
 						lastMousePosition = Input.mousePosition;
 						beingDragged = true;
 					}

@@ -158,10 +158,10 @@ public class CarPlayerController : MonoBehaviour
 			throttleBar = button.GetComponent<EnergyBar>();
 		}
 		
-		GameObject turboParticlesParent = Resources.Load("TurboParticles") as GameObject;
-		if (turboParticlesParent)
+		GameObject turboParticlesPrefab = Resources.Load("TurboParticles") as GameObject;
+		if (turboParticlesPrefab)
 		{
-			turboParticles = Instantiate(turboParticlesParent) as GameObject;
+			turboParticles = Instantiate(turboParticlesPrefab) as GameObject;
 		}
 		if (turboParticles)
 		{
@@ -212,7 +212,7 @@ public class CarPlayerController : MonoBehaviour
 				Debug.LogError("Car Collider not active when ignoring, may cause errors later: "+col.name);
 			}
 		}
-		ColliderNotify colNotify = proximityColliderObject.AddComponent<ColliderNotify>() as ColliderNotify;
+		ColliderNotify colNotify = proximityColliderObject.AddComponent<ColliderNotify>();
 		colNotify.objectToNotify = gameObject;
 		colNotify.notifyOnTriggerStay = colNotify.notifyOnTriggerEnter = true;
 	}

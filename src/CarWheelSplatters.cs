@@ -71,9 +71,9 @@ public class CarWheelSplatters : MonoBehaviour
 	{
 		speed = Mathf.Abs(speed);
 		// Emission rate grows with |rpm| / 2 and is full from 2 rpm upward.
-		float migrationRate = (speed / 2);
-		migrationRate = Mathf.Clamp(migrationRate, 0.0f, 1.0f);
-		targetSystem.gameObject.GetComponent<StickyParticles>().EnableEmissionAtRate(migrationRate);
+		float emissionRate = (speed / 2);
+		emissionRate = Mathf.Clamp(emissionRate, 0.0f, 1.0f);
+		targetSystem.gameObject.GetComponent<StickyParticles>().EnableEmissionAtRate(emissionRate);
 	}
 
 	public void TurnOffSplatters(ParticleSystem targetSystem)

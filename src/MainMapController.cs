@@ -358,10 +358,7 @@ public class MainMapController : MonoBehaviour
 	{
 		float z = targetGuiTexture.transform.position.z;
 		
-		Vector3 screenPosition;
-		Vector3 worldPos = Camera.main.WorldToScreenPoint (worldPosition);
-		
-		screenPosition= worldPos;
+		Vector3 screenPosition = Camera.main.WorldToScreenPoint (worldPosition);
 		
 		Vector3 cameraForward = Camera.main.transform.forward;
 		cameraForward.y = 0;
