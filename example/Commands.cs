@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-// The host's commands (DESIGN.md section 5): drives the frame loop and the input, prints what the screen shows.
+// The host's commands: drives the frame loop and the input, prints what the screen shows.
 public class Commands
 {
 	readonly TextWriter output;
@@ -77,9 +77,9 @@ public class Commands
 		var go = GameObject.Find(name);
 		if (go != null)
 			return go;
-		int hash = name.LastIndexOf('#'), k;
-		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out k) && k > 0)
-			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hash)).Skip(k - 1).FirstOrDefault();
+		int hashIndex = name.LastIndexOf('#'), k;
+		if (hashIndex > 0 && int.TryParse(name.Substring(hashIndex + 1), NumberStyles.None, CultureInfo.InvariantCulture, out k) && k > 0)
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name.Substring(0, hashIndex)).Skip(k - 1).FirstOrDefault();
 		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name)
 			?? Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(g => g.name == name);
 	}

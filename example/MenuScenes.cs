@@ -85,11 +85,11 @@ public static class MenuScenes
 		Build.Button3D("InfiniteLivesButton", overlay.transform, new Vector3(2, 0, 0), cam);
 
 		var dock = Build.Gui("ButtonDock", 0.93f, 0.5f, null, 90, 600).gameObject;
-		var docked = Build.Add<ButtonDock>(dock);
-		docked.buttonOffset = 0.3f;
-		docked.dockedButtonArray = new ButtonDock.DockedButton[Prefabs.DockIcons.Length];
-		for (int i = 0; i < docked.dockedButtonArray.Length; i++)
-			docked.dockedButtonArray[i] = new ButtonDock.DockedButton { button = Prefabs.DockButton };
+		var buttonDock = Build.Add<ButtonDock>(dock);
+		buttonDock.buttonOffset = 0.3f;
+		buttonDock.dockedButtonArray = new ButtonDock.DockedButton[Prefabs.DockIcons.Length];
+		for (int i = 0; i < buttonDock.dockedButtonArray.Length; i++)
+			buttonDock.dockedButtonArray[i] = new ButtonDock.DockedButton { button = Prefabs.DockButton };
 		Build.Add<ButtonDockOverlay>(dock).overlays = new[]
 		{
 			new ButtonDockOverlay.OverlayCollection { overlayBaseName = "DockIcons/", overlayNames = Prefabs.DockIcons },

@@ -64,7 +64,7 @@ public class MapSceneTests
 		Load("MapScene");
 		Cmd("wait 4");
 		Assert.True(GameObject.Find("TiltIndicator") != null, "the tilt indicator shows after the overview");
-		var car = CarLoader.playerCarComponent;
+		var carController = CarLoader.playerCarComponent;
 		Teleport(new Vector3(-20, 1, -60), 90);
 		Cmd("hold AccelerateButton 1.5");
 		Assert.True(Car.transform.position.x > -15, "accelerate moved the car");
@@ -74,7 +74,7 @@ public class MapSceneTests
 		Cmd("tap LightsButton");
 		Assert.True(lights.enabled);
 		Cmd("tap SirenButton");
-		Assert.True(car.sirenContainer.gameObject.activeSelf);
+		Assert.True(carController.sirenContainer.gameObject.activeSelf);
 		Input.SetMousePosition(Commands.ScreenPoint(GameObject.Find("HornButton")).Value);
 		Input.SetMouseButton(0, true);
 		PlayerLoop.Step();
@@ -83,7 +83,7 @@ public class MapSceneTests
 		PlayerLoop.Step();
 
 		Cmd("tap TurboButton");
-		Assert.True(car.isTurboing);
+		Assert.True(carController.isTurboing);
 		Cmd("wait 4.2");
 		float y = Car.transform.position.y;
 		Cmd("tap JumpButton");
@@ -91,7 +91,7 @@ public class MapSceneTests
 		Cmd("wait 4.2");
 		var look = Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset;
 		Cmd("tap StuntButton");
-		Assert.True(car.isDoingStunt);
+		Assert.True(carController.isDoingStunt);
 		Cmd("wait 4");
 		Assert.Equal(look, Camera.main.GetComponent<CameraFollowSmooth>().lookAtOffset);
 		Teleport(new Vector3(50, 1, -60), 0);

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The jobs of the start menus, driven through the example's scenes and commands.
+// What the start menus do, driven through the example's scenes and commands.
 public class MenuSceneTests
 {
 	readonly StringWriter output = new StringWriter();

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The rules and branches under the jobs: result keys, locks, lives, ads, missions, crashes, effects,
+// The rules and branches the scenes rest on: result keys, locks, lives, ads, missions, crashes, effects,
 // portals, buttons, fades and the endless level.
 public class RuleTests
 {

@@ -88,11 +88,11 @@ namespace UnityEngine
 			foreach (var co in running.ToArray())
 			{
 				if (co.done || co.stamp > limit) continue;
-				bool go = co.wait == kind;
+				bool resume = co.wait == kind;
 				if (kind == Coroutine.Wait.Frame)
-					go = co.frame < Time.frameCount && (co.wait == Coroutine.Wait.Frame || co.wait == Coroutine.Wait.Seconds && Time.timeD >= co.at - 1e-6
+					resume = co.frame < Time.frameCount && (co.wait == Coroutine.Wait.Frame || co.wait == Coroutine.Wait.Seconds && Time.timeD >= co.at - 1e-6
 						|| co.wait == Coroutine.Wait.Async && co.op.isDone);
-				if (go) Advance(co);
+				if (resume) Advance(co);
 			}
 		}
 

@@ -169,7 +169,7 @@ namespace UnityEngine
 					{
 						if (A.box.Intersects(B.box)) k = new Contact { trigger = true };
 					}
-					else if (!A.wheel && !B.wheel && (A.Dyn || B.Dyn)) k = Touch(A, B, entries);
+					else if (!A.wheel && !B.wheel && (A.Dyn || B.Dyn)) k = SolidContact(A, B, entries);
 					if (k == null) continue;
 					k.a = A.c; k.b = B.c; k.ra = A.body; k.rb = B.body;
 					now[(A.c, B.c)] = k;
@@ -228,7 +228,7 @@ namespace UnityEngine
 
 		// Two solid boxes: touching within a skin makes a contact; an overlap pushes the dynamic side(s) out along the
 		// movable axis of least penetration and removes the velocity into each other.
-		static Contact Touch(Entry A, Entry B, List<Entry> entries)
+		static Contact SolidContact(Entry A, Entry B, List<Entry> entries)
 		{
 			Vector3 amin = A.box.min, amax = A.box.max, bmin = B.box.min, bmax = B.box.max, pen = Vector3.zero;
 			for (int i = 0; i < 3; i++)
@@ -236,14 +236,14 @@ namespace UnityEngine
 				pen[i] = Mathf.Min(amax[i] - bmin[i], bmax[i] - amin[i]);
 				if (pen[i] < -Skin) return null;
 			}
-			int axis = -1, any = 0;
+			int axis = -1, leastAxis = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				bool movable = A.Dyn && !A.body.Frozen(i, false) || B.Dyn && !B.body.Frozen(i, false);
-				if (pen[i] < pen[any]) any = i;
+				if (pen[i] < pen[leastAxis]) leastAxis = i;
 				if (movable && (axis < 0 || pen[i] < pen[axis])) axis = i;
 			}
-			if (axis < 0) axis = any;
+			if (axis < 0) axis = leastAxis;
 			Vector3 n = Vector3.zero;
 			n[axis] = A.box.center[axis] >= B.box.center[axis] ? 1f : -1f;
 			Vector3 va = A.body.velocity, vb = B.body != null ? B.body.velocity : Vector3.zero;

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass); }
 		public void MovePosition(Vector3 position) { m_MovePos = position; m_Moving = true; }
 
-		internal bool Frozen(int axis, bool rotation) { return ((int)constraints & ((rotation ? 16 : 2) << axis)) != 0; }
+		internal bool Frozen(int axis, bool rotation) { return ((int)constraints & ((int)(rotation ? RigidbodyConstraints.FreezeRotationX : RigidbodyConstraints.FreezePositionX) << axis)) != 0; }
 
 		internal void Step(float dt)
 		{
