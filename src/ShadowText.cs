@@ -34,7 +34,7 @@ public class ShadowText : MonoBehaviour
         }
         else
         {
-            Debug.LogError("ShadowText for object " + base.name + " did not find a guitext, textmesh, or equipped parent!");
+            Debug.LogError("ShadowText for object " + name + " did not find a guitext, textmesh, or equipped parent!");
             gameObject.SetActive(false);
         }
     }
